@@ -1,0 +1,395 @@
+using System.Collections.Generic;
+using Boo.Lang.Runtime;
+using UnityEngine;
+using Runtime = Boo.Lang.Runtime.RuntimeServices;
+
+[System.Serializable]
+public class SocialGaming : MonoBehaviour
+{
+	[System.NonSerialized]
+	public static int DISABLED = -1;
+
+	[System.NonSerialized]
+	public static int DISCONNECTED = 0;
+
+	[System.NonSerialized]
+	public static int CONNECTING = 1;
+
+	[System.NonSerialized]
+	public static int CONNECTED = 2;
+
+	[System.NonSerialized]
+	public static int LOCAL = 0;
+
+	[System.NonSerialized]
+	public static int NONE = -1;
+
+	[System.NonSerialized]
+	public static int GAME_CENTER = 1;
+
+	[System.NonSerialized]
+	public static int PLAY_GAMES = 2;
+
+	[System.NonSerialized]
+	public static int HEY_ZAP = 3;
+
+	/// <summary>
+	/// Starts as NONE with state DISCONNECTED until InitGameSession sets them.
+	/// </summary>
+	[System.NonSerialized]
+	public static int platform = NONE;
+
+	[System.NonSerialized]
+	public static int state = DISCONNECTED;
+
+	[System.NonSerialized]
+	public static string playerIdentifier = string.Empty;
+
+	[System.NonSerialized]
+	public static string HIGHSCORES_BEGINNER_LB_ID = "dmracing_leaderboard_beginner";
+
+	[System.NonSerialized]
+	public static string HIGHSCORES_ADVANCED_LB_ID = "dmracing_leaderboard_advanced";
+
+	[System.NonSerialized]
+	public static int scoreStage01ToPost = 0;
+
+	[System.NonSerialized]
+	public static int scoreStage02ToPost = 0;
+
+	[System.NonSerialized]
+	public static int ACHIEVEMENTS_COUNT = 0;
+
+	public static void UnloadUnusedGameAssets()
+	{
+		// Keeps the GameCenterManager object only while Game Center is the active, enabled
+		// platform.
+		if ((platform != GAME_CENTER) || (state == DISABLED))
+		{
+			GameObject gameObject = GameObject.Find("GameCenterManager");
+			bool flag = gameObject != null;
+			if (flag)
+			{
+				UnityEngine.Object.Destroy(gameObject);
+			}
+		}
+	}
+
+	public static void InitGameSession(int ptf)
+	{
+		playerIdentifier = string.Empty;
+		// Game Center returns early and leaves platform and state as they were.
+		if (ptf == GAME_CENTER)
+		{
+			return;
+		}
+		if (ptf == PLAY_GAMES)
+		{
+			platform = ptf;
+			state = DISCONNECTED;
+			GPGManager.authenticationSucceededEvent += AuthenticationSucceededEvent;
+			GPGManager.userSignedOutEvent += UserSignedOutEvent;
+			GPGManager.authenticationFailedEvent += AuthenticationFailedEvent;
+			GPGManager.submitScoreSucceededEvent += SubmitScoreSucceededEvent;
+			GPGManager.submitScoreFailedEvent += SubmitScoreFailedEvent;
+			AuthenticatePlayer();
+		}
+		else
+		{
+			bool flag = ptf == HEY_ZAP;
+			if (flag)
+			{
+				platform = ptf;
+				state = DISCONNECTED;
+				AuthenticatePlayer();
+			}
+			else
+			{
+				// Any unknown platform disables every other call in this class.
+				platform = NONE;
+				state = DISABLED;
+			}
+		}
+	}
+
+	public static void PlayerAuthenticated()
+	{
+		state = CONNECTED;
+		// Saved pending scores are keyed per player as identifier, a dash, then the leaderboard
+		// id, e.g. "abc" gives "abc-dmracing_leaderboard_beginner".
+		scoreStage01ToPost = PlayerPrefs.GetInt(Runtime.op_Addition(Runtime.op_Addition(playerIdentifier, "-"), HIGHSCORES_BEGINNER_LB_ID), 0);
+		scoreStage02ToPost = PlayerPrefs.GetInt(Runtime.op_Addition(Runtime.op_Addition(playerIdentifier, "-"), HIGHSCORES_ADVANCED_LB_ID), 0);
+		// Only positive scores are posted; 0 means nothing is pending for that board.
+		bool flag = scoreStage01ToPost > 0;
+		if (flag)
+		{
+			PostScore(scoreStage01ToPost, HIGHSCORES_BEGINNER_LB_ID);
+		}
+		bool flag2 = scoreStage02ToPost > 0;
+		if (flag2)
+		{
+			PostScore(scoreStage02ToPost, HIGHSCORES_ADVANCED_LB_ID);
+		}
+	}
+
+	public static void PlayerLoggedOut()
+	{
+		playerIdentifier = string.Empty;
+		state = DISCONNECTED;
+	}
+
+	public static void PlayerFailedToAuthenticate(string error)
+	{
+		state = DISCONNECTED;
+	}
+
+	public static void ReportScoreFinished(string leaderBoardId)
+	{
+		bool flag = leaderBoardId == HIGHSCORES_BEGINNER_LB_ID;
+		if (flag)
+		{
+			scoreStage01ToPost = 0;
+			// Clears both the in-memory and the saved pending score, so the next sign-in does not
+			// post this board again.
+			PlayerPrefs.SetInt(Runtime.op_Addition(Runtime.op_Addition(playerIdentifier, "-"), HIGHSCORES_BEGINNER_LB_ID), 0);
+		}
+		else
+		{
+			// Any other leaderboard id leaves both pending scores untouched.
+			bool flag2 = leaderBoardId == HIGHSCORES_ADVANCED_LB_ID;
+			if (flag2)
+			{
+				scoreStage02ToPost = 0;
+				PlayerPrefs.SetInt(Runtime.op_Addition(Runtime.op_Addition(playerIdentifier, "-"), HIGHSCORES_ADVANCED_LB_ID), 0);
+			}
+		}
+	}
+
+	public static void ReportScoreFailed(string error)
+	{
+		bool flag = scoreStage01ToPost > 0;
+		if (flag)
+		{
+			// Only raises the stored pending score, never lowers it: stored 120 and pending 100
+			// leaves 120, while pending 150 overwrites it with 150.
+			int @int = PlayerPrefs.GetInt(Runtime.op_Addition(Runtime.op_Addition(playerIdentifier, "-"), HIGHSCORES_BEGINNER_LB_ID), 0);
+			bool flag2 = scoreStage01ToPost > @int;
+			if (flag2)
+			{
+				PlayerPrefs.SetInt(Runtime.op_Addition(Runtime.op_Addition(playerIdentifier, "-"), HIGHSCORES_BEGINNER_LB_ID), scoreStage01ToPost);
+			}
+		}
+		bool flag3 = scoreStage02ToPost > 0;
+		if (flag3)
+		{
+			int int2 = PlayerPrefs.GetInt(Runtime.op_Addition(Runtime.op_Addition(playerIdentifier, "-"), HIGHSCORES_ADVANCED_LB_ID), 0);
+			bool flag4 = scoreStage02ToPost > int2;
+			if (flag4)
+			{
+				PlayerPrefs.SetInt(Runtime.op_Addition(Runtime.op_Addition(playerIdentifier, "-"), HIGHSCORES_ADVANCED_LB_ID), scoreStage02ToPost);
+			}
+		}
+	}
+
+	public static void AuthenticationSucceededEvent(string user_id)
+	{
+		state = CONNECTED;
+		playerIdentifier = user_id;
+	}
+
+	public static void UserSignedOutEvent()
+	{
+		playerIdentifier = string.Empty;
+		state = DISCONNECTED;
+	}
+
+	public static void AuthenticationFailedEvent(string error)
+	{
+		state = DISCONNECTED;
+	}
+
+	public static void SubmitScoreSucceededEvent(string leaderboardId, Dictionary<string, object> dict)
+	{
+	}
+
+	public static void SubmitScoreFailedEvent(string leaderboardId, string error)
+	{
+	}
+
+	public static void AuthenticatePlayer()
+	{
+		bool flag = state == DISABLED;
+		if (!flag)
+		{
+			bool flag2 = platform == GAME_CENTER;
+			if (!flag2)
+			{
+				bool flag3 = platform == PLAY_GAMES;
+				if (flag3)
+				{
+					bool flag4 = !PlayGameServices.isSignedIn();
+					if (flag4)
+					{
+						PlayGameServices.init("YOUR_CLIENT_ID.apps.googleusercontent.com", false, false, true);
+						PlayGameServices.setToastSettings(GPGToastPlacement.BOTTOM_CENTER);
+						// A state already CONNECTED is kept rather than moved back to CONNECTING.
+						bool flag5 = state != CONNECTED;
+						if (flag5)
+						{
+							state = CONNECTING;
+						}
+					}
+				}
+			}
+		}
+	}
+
+	public static void ShowLeaderboards()
+	{
+		bool flag = state == DISABLED;
+		if (!flag)
+		{
+			bool flag2 = platform == GAME_CENTER;
+			if (!flag2)
+			{
+				bool flag3 = platform == PLAY_GAMES;
+				if (flag3)
+				{
+					bool flag5 = PlayGameServices.isSignedIn();
+					if (flag5)
+					{
+						PlayGameServices.showLeaderboards();
+					}
+					else
+					{
+						PlayGameServices.authenticate();
+						bool flag6 = state != CONNECTED;
+						if (flag6)
+						{
+							state = CONNECTING;
+						}
+						// Sign-in is checked again after authenticate(), so the leaderboards open
+						// only if sign-in has completed by this point.
+						bool flag7 = PlayGameServices.isSignedIn();
+						if (flag7)
+						{
+							PlayGameServices.showLeaderboards();
+						}
+					}
+				}
+			}
+		}
+	}
+
+	public static bool IsPlayerAuthenticated()
+	{
+		bool flag = state == DISABLED;
+		bool result;
+		if (flag)
+		{
+			result = false;
+		}
+		else
+		{
+			bool flag2 = platform == GAME_CENTER;
+			if (flag2)
+			{
+				result = false;
+			}
+			else
+			{
+				bool flag3 = platform == PLAY_GAMES;
+				if (flag3)
+				{
+					// Play Games is the only platform that can report an authenticated player.
+					result = PlayGameServices.isSignedIn();
+				}
+				else
+				{
+					result = false;
+				}
+			}
+		}
+		return result;
+	}
+
+	public static void ClearSocialGamingData()
+	{
+		bool flag = state == DISABLED;
+		if (!flag)
+		{
+			bool flag2 = platform == GAME_CENTER;
+			if (flag2)
+			{
+				scoreStage01ToPost = 0;
+				scoreStage02ToPost = 0;
+			}
+		}
+	}
+
+	public static void PostScore(int score, string leaderboardID)
+	{
+		bool flag = state == DISABLED;
+		if (!flag)
+		{
+			bool flag2 = platform == GAME_CENTER;
+			if (!flag2)
+			{
+				bool flag3 = platform == PLAY_GAMES;
+				if (flag3)
+				{
+					// Nothing is sent unless the service reports a signed-in player.
+					bool flag4 = PlayGameServices.isSignedIn();
+					if (flag4)
+					{
+						// Maps the game's own leaderboard names to service ids; any other name
+						// sends nothing.
+						bool flag5 = leaderboardID == HIGHSCORES_BEGINNER_LB_ID;
+						if (flag5)
+						{
+							PlayGameServices.submitScore("YOUR_BEGINNER_LEADERBOARD_ID", score);
+						}
+						else
+						{
+							bool flag6 = leaderboardID == HIGHSCORES_ADVANCED_LB_ID;
+							if (flag6)
+							{
+								PlayGameServices.submitScore("YOUR_ADVANCED_LEADERBOARD_ID", score);
+							}
+						}
+					}
+				}
+			}
+		}
+	}
+
+	public static bool CheckConnectionToGooglePlus()
+	{
+		bool result;
+		bool flag = state == DISABLED;
+		if (flag)
+		{
+			result = false;
+		}
+		else
+		{
+			// Reads the service directly, whatever the platform, and resets the identifier and
+			// state when it reports no signed-in player.
+			bool flag2 = !PlayGameServices.isSignedIn();
+			if (flag2)
+			{
+				UserSignedOutEvent();
+				result = false;
+			}
+			else
+			{
+				result = true;
+			}
+		}
+		return result;
+	}
+
+	public virtual void Main()
+	{
+	}
+}
