@@ -441,6 +441,135 @@ public class LoopHandler : MonoBehaviour
     private bool samsungExtraAds = false;
     private bool samsungSocialGaming = false;
 
+    public virtual void Awake()
+    {
+        mainCamera = Camera.main;
+        
+        if(Application.platform == RuntimePlatform.Android)
+            devicePlatform = PLATFORM_ANDROID;
+        
+        else if(Application.platform == RuntimePlatform.IPhonePlayer)
+            devicePlatform = PLATFORM_IOS;
+        
+        else devicePlatform = PLATFORM_DESKTOP;
+        
+        // Landscape: the long side is the width; the ratio is cut to two decimals, as the
+        // SCREEN_AR_* constants are.
+        xWidth = Mathf.Max(Screen.width, Screen.height);
+        yHeight = Mathf.Min(Screen.width, Screen.height);
+        deviceScreenAR = (int)(xWidth * 100 / yHeight) / 100f;
+        
+        FetchButton(buttonStartRenderer, out buttonStartCollider, out buttonStartScript);
+        FetchButton(buttonMoreGamesRenderer, out buttonMoreGamesCollider, out buttonMoreGamesScript);
+        FetchButton(buttonSocialGamingRenderer, out buttonSocialGamingCollider, out buttonSocialGamingScript);
+        FetchButton(buttonCreditsRenderer, out buttonCreditsCollider, out buttonCreditsScript);
+        FetchButton(buttonQuitRenderer, out buttonQuitCollider, out buttonQuitScript);
+        FetchButton(buttonClearDataRenderer, out buttonClearDataCollider, out buttonClearDataScript);
+        FetchButton(buttonHowToOnRenderer, out buttonHowToOnCollider, out buttonHowToOnScript);
+        FetchButton(buttonMusicOnRenderer, out buttonMusicOnCollider, out buttonMusicOnScript);
+        FetchButton(buttonSoundOnRenderer, out buttonSoundOnCollider, out buttonSoundOnScript);
+        FetchButton(buttonBack01Renderer, out buttonBack01Collider, out buttonBack01Script);
+        FetchButton(buttonBack02Renderer, out buttonBack02Collider, out buttonBack02Script);
+        FetchButton(buttonBack03Renderer, out buttonBack03Collider, out buttonBack03Script);
+        FetchButton(buttonBack04Renderer, out buttonBack04Collider, out buttonBack04Script);
+        FetchButton(buttonMenu01Renderer, out buttonMenu01Collider, out buttonMenu01Script);
+        FetchButton(buttonMenu02Renderer, out buttonMenu02Collider, out buttonMenu02Script);
+        FetchButton(buttonResume01Renderer, out buttonResume01Collider, out buttonResume01Script);
+        FetchButton(buttonResume02Renderer, out buttonResume02Collider, out buttonResume02Script);
+        FetchButton(buttonRetryRenderer, out buttonRetryCollider, out buttonRetryScript);
+        FetchButton(buttonPauseRenderer, out buttonPauseCollider, out buttonPauseScript);
+        FetchButton(buttonStage01Renderer, out buttonStage01Collider, out buttonStage01Script);
+        FetchButton(buttonStage02Renderer, out buttonStage02Collider, out buttonStage02Script);
+        FetchButton(buttonShopRenderer, out buttonShopCollider, out buttonShopScript);
+        FetchButton(buttonFreeCoinsRenderer, out buttonFreeCoinsCollider, out buttonFreeCoinsScript);
+        FetchButton(buttonRemoveAdsRenderer, out buttonRemoveAdsCollider, out buttonRemoveAdsScript);
+        FetchButton(buttonBuyCoinsRenderer, out buttonBuyCoinsCollider, out buttonBuyCoinsScript);
+        FetchButton(buttonItemPurchase01Renderer, out buttonItemPurchase01Collider, out buttonItemPurchase01Script);
+        FetchButton(buttonItemPurchase02Renderer, out buttonItemPurchase02Collider, out buttonItemPurchase02Script);
+        FetchButton(buttonItemPurchase03Renderer, out buttonItemPurchase03Collider, out buttonItemPurchase03Script);
+        FetchButton(buttonItemPurchase04Renderer, out buttonItemPurchase04Collider, out buttonItemPurchase04Script);
+        FetchButton(buttonItemPurchase05Renderer, out buttonItemPurchase05Collider, out buttonItemPurchase05Script);
+        FetchButton(buttonItemPurchase06Renderer, out buttonItemPurchase06Collider, out buttonItemPurchase06Script);
+        FetchButton(buttonCoinsPurchase01Renderer, out buttonCoinsPurchase01Collider, out buttonCoinsPurchase01Script);
+        FetchButton(buttonCoinsPurchase02Renderer, out buttonCoinsPurchase02Collider, out buttonCoinsPurchase02Script);
+        FetchButton(buttonCoinsPurchase03Renderer, out buttonCoinsPurchase03Collider, out buttonCoinsPurchase03Script);
+        FetchButton(buttonCoinsPurchase04Renderer, out buttonCoinsPurchase04Collider, out buttonCoinsPurchase04Script);
+        FetchButton(buttonCoinsPurchase05Renderer, out buttonCoinsPurchase05Collider, out buttonCoinsPurchase05Script);
+        
+        buttonLifeUpInGameCollider = buttonLifeUpInGameRenderer.collider;
+        buttonInvincibilityInGameCollider = buttonInvincibilityInGameRenderer.collider;
+        buttonAvoidCopInGameCollider = buttonAvoidCopInGameRenderer.collider;
+        
+        buttonLifeUpScript = buttonLifeUpInGameRenderer.GetComponent<BounceEffect>();
+        buttonInvincibilityScript = buttonInvincibilityInGameRenderer.GetComponent<BounceEffect>();
+        buttonAvoidCopScript = buttonAvoidCopInGameRenderer.GetComponent<BounceEffect>();
+        
+        logoEffect1Script = eCBGLogoRenderer.GetComponent<LogoEffectHandler>();
+        
+        textPauseScript = textPause.GetComponent<SimpleTextHandler>();
+        textGameOverScript = textGameOver.GetComponent<SimpleTextHandler>();
+        textKickMsgScript = textKickMsg.GetComponent<SimpleTextHandler>();
+        textKickScoreScript = textKickScore.GetComponent<SimpleTextHandler>();
+        textPlaytimeMsgScript = textPlaytimeMsg.GetComponent<SimpleTextHandler>();
+        textPlaytimeScoreScript = textPlaytimeScore.GetComponent<SimpleTextHandler>();
+        
+        eGameTitleTransform = eGameTitleRenderer.transform;
+        buttonRemoveAdsTransform = buttonRemoveAdsRenderer.transform;
+        buttonBuyCoinsTransform = buttonBuyCoinsRenderer.transform;
+        
+        InitUserData();
+        
+        availableCoins = lastAvailableCoins = PlayerPrefs.GetInt("availableCoins", 0);
+        
+        AdjustToCurrentScreen();
+        UnloadUnusedGameAssets();
+        ActivateUI();
+        
+        if(devicePlatform == PLATFORM_ANDROID)
+            SocialGaming.InitGameSession(SocialGaming.PLAY_GAMES);
+        
+        else if(devicePlatform == PLATFORM_IOS)
+            SocialGaming.InitGameSession(SocialGaming.GAME_CENTER);
+        
+        else SocialGaming.InitGameSession(SocialGaming.NONE);
+        
+        // PLUGINS
+        if(devicePlatform == PLATFORM_ANDROID)
+        {
+            EtceteraAndroidManager.alertButtonClickedEvent += AlertButtonClickedEvent;
+            
+            GoogleIABManager.billingSupportedEvent += BillingSupportedEvent;
+            GoogleIABManager.queryInventorySucceededEvent += QueryInventorySucceededEvent;
+            GoogleIABManager.purchaseSucceededEvent += PurchaseSucceededEvent;
+            GoogleIABManager.purchaseFailedEvent += PurchaseFailedEvent;
+            GoogleIABManager.consumePurchaseSucceededEvent += ConsumePurchaseSucceededEvent;
+            GoogleIABManager.consumePurchaseFailedEvent += ConsumePurchaseFailedEvent;
+            GoogleIAB.init("YOUR_GOOGLE_PLAY_PUBLIC_KEY");
+            
+            ChartBoostAndroidManager.didCacheInterstitialEvent += DidCacheInterstitialEvent;
+            ChartBoostAndroidManager.didFailToLoadInterstitialEvent += DidFailToLoadInterstitialEvent;
+            ChartBoostAndroidManager.didCacheMoreAppsEvent += DidCacheMoreAppsEvent;
+            ChartBoostAndroidManager.didFailToLoadMoreAppsEvent += DidFailToLoadMoreAppsEvent;
+            ChartBoostAndroid.init("YOUR_CHARTBOOST_APP_ID", "YOUR_CHARTBOOST_APP_SIGNATURE");
+            
+            AdColony.OnV4VCResult = OnV4VCResult;
+            AdColony.OnVideoStarted = OnVideoStarted;
+            AdColony.OnVideoFinished = OnVideoFinished;
+            AdColony.Configure("1.0", "YOUR_ADCOLONY_APP_ID", "YOUR_ADCOLONY_ZONE_ID");
+            
+            // Tapjoy answers by name: TapjoyConnectSuccess/Fail, TapPointsLoaded/Error,
+            // FullScreenAdLoaded/Error on this object.
+            TapjoyPlugin.SetCallbackHandler(gameObject.name);
+            TapjoyPlugin.RequestTapjoyConnect("YOUR_TAPJOY_APP_ID", "YOUR_TAPJOY_SECRET_KEY");
+        }
+    }
+    
+    private void FetchButton(MeshRenderer buttonRenderer, out Collider buttonCollider, out ButtonStandardHandler buttonScript)
+    {
+        buttonCollider = buttonRenderer.collider;
+        buttonScript = buttonRenderer.GetComponent<ButtonStandardHandler>();
+    }
+    
     public virtual IEnumerator Start()
     {
         if (Application.internetReachability != NetworkReachability.NotReachable && devicePlatform == PLATFORM_ANDROID && isSamsungAndroidMarket)

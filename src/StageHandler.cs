@@ -194,6 +194,7 @@ public class StageHandler : MonoBehaviour
     }
     public virtual void WarmUp()
     {
+        StartCoroutine(generatorScript.WarmUp());
     }
     public virtual void CreatePlayer()
     {

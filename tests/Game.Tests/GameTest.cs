@@ -41,6 +41,30 @@ public abstract class GameTest
 		return value is Array ? ((Array)value).Clone() : value;
 	}
 
+	protected GameHost game;
+
+	// The game from its start, as the example runs it: scene 0, then scene 1 after the loading.
+	protected void StartGame(RuntimePlatform platform = RuntimePlatform.WindowsPlayer, string prefs = null)
+	{
+		game = new GameHost();
+		game.Start(platform, 1, prefs);
+	}
+
+	// From the start to the main menu (the splash takes about 9 s).
+	protected void StartAtMainMenu(RuntimePlatform platform = RuntimePlatform.WindowsPlayer, string prefs = null)
+	{
+		StartGame(platform, prefs);
+		game.Wait(10);
+		Assert.Equal(LoopHandler.MAIN_STATE, LoopHandler.loopMainState);
+	}
+
+	// A tap and the time its press effect and the screen slide take.
+	protected void Tap(string button)
+	{
+		Assert.True(game.Tap(button), button);
+		game.Wait(1.5f);
+	}
+
 	// A bare scene of the given objects, on the desktop, for the scripts that need no scene.
 	protected static void Boot(Action build)
 	{
