@@ -114,12 +114,14 @@ public class GameHost
 		return string.Join(" | ", parts);
 	}
 
-	// The application is closing: the scripts hear it once.
+	// The application is closing: the scripts hear it once, then the player writes the prefs to
+	// disk, as Unity does on quitting.
 	private void Quit()
 	{
 		if(finished)
 			return;
 		finished = true;
 		Host.SendToAll("OnApplicationQuit", null);
+		PlayerPrefs.Save();
 	}
 }

@@ -35,6 +35,9 @@ public static class Program
 		while(!game.finished && (line = Console.ReadLine()) != null)
 			if(line.Trim() != "")
 				Console.WriteLine(game.Command(line));
+		// the end of the input closes the application, as quitting does
+		if(!game.finished)
+			game.Command("quit");
 		return 0;
 	}
 }

@@ -1766,8 +1766,8 @@ public class LoopHandler : MonoBehaviour
                         {
                             if(devicePlatform == PLATFORM_ANDROID || devicePlatform == PLATFORM_IOS)
                             {
-                                UnlockItem(COINS_FREQ_UP_REQUEST, true);
                                 TapjoyPlugin.SpendTapPoints(COINS_FREQ_UP_COST * coinsFrequencyLevel);
+                                UnlockItem(COINS_FREQ_UP_REQUEST, true);
                             }
                             
                             else if(devicePlatform == PLATFORM_DESKTOP)
@@ -1801,8 +1801,8 @@ public class LoopHandler : MonoBehaviour
                         {
                             if(devicePlatform == PLATFORM_ANDROID || devicePlatform == PLATFORM_IOS)
                             {
-                                UnlockItem(STARS_FREQ_UP_REQUEST, true);
                                 TapjoyPlugin.SpendTapPoints(STARS_FREQ_UP_COST * starsFrequencyLevel);
+                                UnlockItem(STARS_FREQ_UP_REQUEST, true);
                             }
                             
                             else if(devicePlatform == PLATFORM_DESKTOP)
@@ -1836,8 +1836,8 @@ public class LoopHandler : MonoBehaviour
                         {
                             if(devicePlatform == PLATFORM_ANDROID || devicePlatform == PLATFORM_IOS)
                             {
-                                UnlockItem(MAGNET_DURATION_UP_REQUEST, true);
                                 TapjoyPlugin.SpendTapPoints(MAGNET_DURATION_UP_COST * magnetDurationLevel);
+                                UnlockItem(MAGNET_DURATION_UP_REQUEST, true);
                             }
                             
                             else if(devicePlatform == PLATFORM_DESKTOP)
@@ -1871,8 +1871,8 @@ public class LoopHandler : MonoBehaviour
                         {
                             if(devicePlatform == PLATFORM_ANDROID || devicePlatform == PLATFORM_IOS)
                             {
-                                UnlockItem(INVINCIBILITY_DURATION_UP_REQUEST, true);
                                 TapjoyPlugin.SpendTapPoints(INVINCIBILITY_DURATION_UP_COST * invincibilityDurationLevel);
+                                UnlockItem(INVINCIBILITY_DURATION_UP_REQUEST, true);
                             }
                             
                             else if(devicePlatform == PLATFORM_DESKTOP)

@@ -9,12 +9,16 @@ public static class AdColony
 	public static Action OnVideoStarted;
 	public static Action OnVideoFinished;
 
+	// Test-facing record: how often a video offer was asked for since the last reset.
+	public static int offersRequested;
+
 	public static void Configure(string appVersion, string appId, params string[] zoneIds)
 	{
 	}
 
 	public static void OfferV4VC(bool showPopup)
 	{
+		offersRequested++;
 		if (OnV4VCResult != null)
 			OnV4VCResult(false, string.Empty, 0);
 	}
@@ -24,5 +28,6 @@ public static class AdColony
 		OnV4VCResult = null;
 		OnVideoStarted = null;
 		OnVideoFinished = null;
+		offersRequested = 0;
 	}
 }

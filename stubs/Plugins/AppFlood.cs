@@ -5,11 +5,20 @@ public static class AppFlood
 {
 	public const int AD_FULLSCREEN = 1;
 
+	// Test-facing record: how often a full-screen ad was asked for since the last reset.
+	public static int preloadsRequested;
+
 	public static void Preload(int adType, string objectName, string loadedMethod)
 	{
+		preloadsRequested++;
 	}
 
 	public static void ShowFullScreen()
 	{
+	}
+
+	internal static void Reset()
+	{
+		preloadsRequested = 0;
 	}
 }

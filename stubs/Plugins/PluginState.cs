@@ -9,6 +9,7 @@ public static class PluginState
 		EtceteraAndroid.Reset();
 		AdMobAndroid.Reset();
 		AdColony.Reset();
+		AppFlood.Reset();
 		TapjoyPlugin.Reset();
 		GoogleIABManager.Reset();
 		GoogleIAB.Reset();
