@@ -397,7 +397,8 @@ public static class Scenes
 
 	// A stretch of road 100 long from its origin along -z; its renderer sits mid-way, so that
 	// the block is seen while the camera is over it or has it ahead. Two objects at its ends (the
-	// tunnel's mouth and exit); the mountain's lake ripples.
+	// tunnel's mouth and exit), roadside scenery that stops drawing once passed (ObjectInfo); the
+	// mountain's lake ripples.
 	private static Transform Block(List<GameObject> prefabs, string name, bool lake)
 	{
 		GameObject go = Prefab(prefabs, name, 0, Vector3.zero);
@@ -409,6 +410,10 @@ public static class Scenes
 		block.blockObject01Renderer = Node("Object01", go.transform, 0, 0, true).AddComponent<MeshRenderer>();
 		block.blockObject02Renderer = Node("Object02", go.transform, 0, 0, true).AddComponent<MeshRenderer>();
 		block.blockObject02Renderer.transform.localPosition = new Vector3(0, 0, -StageHandler.DEFAULT_BLOCK_LENGTH);
+		GameObject scenery = Node("Scenery", go.transform, -12, 0, true);
+		scenery.transform.localPosition = new Vector3(-12, 0, -StageHandler.DEFAULT_BLOCK_LENGTH * 0.5f);
+		scenery.AddComponent<MeshRenderer>();
+		scenery.AddComponent<ObjectInfo>();
 		if(lake)
 		{
 			GameObject water = Node("Lake", go.transform, 12, 0, true);

@@ -120,9 +120,9 @@ public class BoundingHandler: MonoBehaviour
         }
         else if(layer==StageHandler.B_LR) {
             if(boundingType==TYPE_UP) {
-                // Here the handler is read from the collider's own object, not its parent as in
-                // OnTriggerStay, so it can come back null and end the method.
-                EnemyHandler eh = (EnemyHandler)other.gameObject.GetComponent(typeof(EnemyHandler));
+                // As in OnTriggerStay, the collider sits on a child object, so the handler is
+                // looked up on the parent.
+                EnemyHandler eh = (EnemyHandler)other.gameObject.transform.parent.GetComponent(typeof(EnemyHandler));
                 if(eh==null)
                     return;
                 aheadVehicleList.Remove(eh);

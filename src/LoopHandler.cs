@@ -2607,7 +2607,7 @@ public class LoopHandler : MonoBehaviour
 				stageScript.HideTexts();
 				
 				textStatBonusPlaytime.text = "Bonus Playtime : " + (StageHandler.currentLevel - 1) + " x 300 pts";
-				textStatEnemiesKicked.text = "Rivals Kicked : " + ScoreHandler.enemiesKickedCount + " x 150 pts";
+				textStatEnemiesKicked.text = "Rivals Kicked : " + ScoreHandler.enemiesKickedCount + " x " + BikersHandler.ENEMY_SCORE + " pts";
 				textStatStarsPicked.text = "Stars Picked : " + ScoreHandler.starsPickedCount + " x 50 coins";
 				textStatCoinsCollected.text = "Coins Collected : " + ScoreHandler.coinsCollectedCount + " coins";
 				textStatTotalScore.text = "Total Score : " + ScoreHandler.currentScore + " pts";
