@@ -15,8 +15,6 @@ public static class AdMobAndroid
 {
 	public static bool bannerCreated;
 	public static bool bannerHidden;
-	public static AdMobAndroidAd bannerType;
-	public static AdMobAdPlacement bannerPlacement;
 
 	// True while a banner exists and is not hidden.
 	public static bool bannerShown
@@ -28,8 +26,6 @@ public static class AdMobAndroid
 	{
 		bannerCreated = true;
 		bannerHidden = false;
-		bannerType = type;
-		bannerPlacement = placement;
 	}
 
 	public static void hideBanner(bool hide)
@@ -47,7 +43,5 @@ public static class AdMobAndroid
 	internal static void Reset()
 	{
 		destroyBanner();
-		bannerType = AdMobAndroidAd.phone_320x50;
-		bannerPlacement = AdMobAdPlacement.BottomCenter;
 	}
 }

@@ -27,10 +27,8 @@ public static class EtceteraAndroid
 	// Open alerts, the newest (the one on top) last.
 	public static readonly List<Alert> openAlerts = new List<Alert>();
 
-	// Review prompt state: how often it was asked for since the last reset, and its texts.
+	// Review prompt state: how often it was asked for since the last reset.
 	public static int reviewRequests;
-	public static string reviewTitle;
-	public static string reviewMessage;
 
 	// The alert on top, or null when none is open.
 	public static Alert openAlert
@@ -51,8 +49,6 @@ public static class EtceteraAndroid
 	public static void askForReview(int launchesUntilPrompt, int hoursUntilFirstPrompt, int hoursBetweenPrompts, string title, string message, bool isTestMode)
 	{
 		reviewRequests++;
-		reviewTitle = title;
-		reviewMessage = message;
 	}
 
 	public static void resetAskForReview()
@@ -77,7 +73,5 @@ public static class EtceteraAndroid
 	{
 		openAlerts.Clear();
 		reviewRequests = 0;
-		reviewTitle = null;
-		reviewMessage = null;
 	}
 }

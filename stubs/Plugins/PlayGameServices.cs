@@ -30,7 +30,6 @@ public static class GPGManager
 public static class PlayGameServices
 {
 	public static string signedInPlayer;
-	public static GPGToastPlacement toastPlacement;
 
 	// Test-facing records: scores posted while signed in (leaderboard id, score), and how often
 	// the leaderboards were shown.
@@ -51,7 +50,6 @@ public static class PlayGameServices
 
 	public static void setToastSettings(GPGToastPlacement placement)
 	{
-		toastPlacement = placement;
 	}
 
 	public static bool isSignedIn()
@@ -94,7 +92,6 @@ public static class PlayGameServices
 	internal static void Reset()
 	{
 		signedInPlayer = null;
-		toastPlacement = GPGToastPlacement.BOTTOM_CENTER;
 		submittedScores.Clear();
 		leaderboardsShown = 0;
 	}

@@ -77,9 +77,6 @@ namespace UnityEngine
 	public class Mesh : Object
 	{
 		public Vector3[] vertices = new Vector3[0];
-
-		public void RecalculateNormals() { }
-		public void RecalculateBounds() { }
 	}
 
 	public class MeshFilter : Component
@@ -219,8 +216,6 @@ namespace UnityEngine
 				return false;
 			}
 		}
-
-		public bool IsPlaying(string stateName) { return this[stateName].playing; }
 
 		public void CrossFade(string stateName, float fadeLength)
 		{

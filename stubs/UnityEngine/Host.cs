@@ -57,6 +57,7 @@ namespace UnityEngine
 			pressFrame = keyFrame = levelToLoad = -1;
 			holding = false;
 			horizontal = 0;
+			acceleration = new Vector3(0, 0, -1);
 			quitRequested = false;
 			platform = runtimePlatform;
 			Random.generator = new System.Random(seed);
@@ -411,7 +412,7 @@ namespace UnityEngine
 				{
 					if(f.IsInitOnly || f.IsDefined(typeof(NoCopy), false))
 						continue;
-					bool copied = t.Assembly == engine || ((f.IsPublic && !f.IsNotSerialized) || f.IsDefined(typeof(SerializeField), false)) && Serializable(f.FieldType);
+					bool copied = t.Assembly == engine || f.IsPublic && !f.IsNotSerialized && Serializable(f.FieldType);
 					if(copied)
 						f.SetValue(target, Map(f.GetValue(source), map));
 				}

@@ -8,9 +8,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	[AttributeUsage(AttributeTargets.Field)]
-	public class SerializeField : Attribute { }
-
 	public class Object
 	{
 		private static int created;
@@ -350,7 +347,5 @@ namespace UnityEngine
 		{
 			return StartCoroutine((IEnumerator)Find(GetType(), methodName).Invoke(this, null));
 		}
-
-		public static void print(object message) { Console.WriteLine(message); }
 	}
 }

@@ -93,8 +93,6 @@ namespace UnityEngine
 		// max is included, as in the engine
 		public static float Range(float min, float max) { return min + (float)(generator.Next() / (double)(int.MaxValue - 1)) * (max - min); }
 
-		public static float value { get { return (float)generator.NextDouble(); } }
-
 		public static Vector2 insideUnitCircle
 		{
 			get
@@ -119,7 +117,6 @@ namespace UnityEngine
 
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static void SetInt(string key, int value) { ints[key] = value; }
-		public static bool HasKey(string key) { return ints.ContainsKey(key); }
 		public static void DeleteAll() { ints.Clear(); }
 
 		public static void Save()

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal readonly List<Transform> children = new List<Transform>();
 		private Transform parentTransform;
@@ -36,9 +36,6 @@ namespace UnityEngine
 		}
 
 		public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int i) { return children[i]; }
-		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
 		public Vector3 lossyScale
 		{
@@ -70,8 +67,6 @@ namespace UnityEngine
 		}
 
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
@@ -91,13 +86,5 @@ namespace UnityEngine
 		}
 
 		public void Rotate(Vector3 eulers) { Rotate(eulers.x, eulers.y, eulers.z); }
-
-		public Transform Find(string childName)
-		{
-			foreach(Transform child in children)
-				if(child.name == childName)
-					return child;
-			return null;
-		}
 	}
 }
