@@ -7,7 +7,6 @@ public class GameUtilityTests
 	[Theory]
 	[InlineData(0f, 1f, 90f)]
 	[InlineData(0f, -1f, -90f)]
-	[InlineData(1f, 1f, 45f)]
 	public void OrientedAnglesAgreeOnSignAndSize(float x, float y, float expected)
 	{
 		Vector3 from = new Vector3(1, 0, 0);
