@@ -64,14 +64,16 @@ public class ButtonStandardHandler : MonoBehaviour {
 			buttonRenderer.material.color 					= Color.Lerp(baseColor, pressedColor, changeColorTimer);
 			
 			if(buttonRenderer.material.color == pressedColor)
+			{
 				state											= WAITING;
+				changeColorTimer								= 0;
+			}
 		}
 		else if(state == WAITING)
 		{
 			changeColorTimer								+= dt;
 			
-			// The timer keeps counting from about 1 past the lerp, so the hold ends once it
-			// reaches 0.4.
+			// The timer restarts when the pressed colour is reached, so the colour is held for 0.4 s.
 			if(changeColorTimer >= CHANGECOLOR_TIMER_TTL * 2)
 				Clear();
 		}

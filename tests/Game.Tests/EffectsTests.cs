@@ -24,6 +24,9 @@ public class EffectsTests : GameTest
 		Assert.InRange(Time.time, 0.25f, 0.3f);
 		Assert.Equal(ButtonStandardHandler.WAITING, button.state);
 		Assert.Equal(Color.cyan, button.renderer.material.color);
+		// the pressed colour is held for 0.4 s
+		Host.Wait(0.35f);
+		Assert.Equal(Color.cyan, button.renderer.material.color);
 		Host.Wait(0.1f);
 		Assert.Equal(ButtonStandardHandler.RELEASED, button.state);
 		Assert.Equal(Color.white, button.renderer.material.color);

@@ -62,7 +62,7 @@ public abstract class GameTest
 	protected void Tap(string button)
 	{
 		Assert.True(game.Tap(button), button);
-		game.Wait(1.5f);
+		game.Wait(2f);
 	}
 
 	// A bare scene of the given objects, on the desktop, for the scripts that need no scene.

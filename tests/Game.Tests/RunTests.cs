@@ -59,7 +59,7 @@ public class RunTests : GameTest
 		Tap("buttonStart");
 		Host.events.Clear();
 		Assert.True(game.Tap("buttonStage01"));
-		game.Wait(0.5f);
+		game.Wait(0.9f);
 		Assert.True(Shown(Scenes.loop.textLoading));
 		Assert.InRange(Scenes.loop.bgBlackRenderer.material.color.a, 0.1f, 0.9f);
 		WaitFor(() => StageHandler.stageState == StageHandler.WAITING, 3);
