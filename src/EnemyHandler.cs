@@ -356,6 +356,10 @@ public class EnemyHandler : MonoBehaviour
 							}
 						}
 					}
+					else
+					{
+						this.brakeTimer = 0f;
+					}
 					// The trigger flag is reset every frame, so it must be set again by a contact
 					// each frame to keep braking.
 					this.boundingBrake.brake = false;

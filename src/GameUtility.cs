@@ -8,7 +8,7 @@ public class GameUtility : MonoBehaviour
 	{
 		// 57.29578 converts radians to degrees. Only x and y are used, and the result is not
 		// wrapped, so it can exceed 180 in magnitude.
-		float num = 57.29578f * (Mathf.Atan2(vecN2.y, vecN2.x) - Mathf.Atan2(vecN1.y, vecN1.x));
+		float num = 57.29578f * (Mathf.Atan2(vecN1.y, vecN1.x) - Mathf.Atan2(vecN2.y, vecN2.x));
 		return (!(Mathf.Abs(num) > 0.001f)) ? 0f : num;
 	}
 

@@ -89,12 +89,12 @@ public class HowToPlayManager : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Dropping the texture references allows them to be unloaded; this is skipped once the
-	/// tutorial is switched off.
+	/// Dropping the texture references allows them to be unloaded; this is done whenever the
+	/// panels hold them, also after the last panel has switched the tutorial off during a run.
 	/// </summary>
 	public virtual void  UnloadInGameAssets ()
 	{
-		if(LoopHandler.enableHowToPlay == 1)
+		if(element01Renderer.material.mainTexture != null)
 		{
 			element01Renderer.material.mainTexture					= null;
 			element02Renderer.material.mainTexture					= null;
@@ -167,7 +167,7 @@ public class HowToPlayManager : MonoBehaviour {
 		}
 		
 		// Once every panel is seen, the tutorial is turned off and that is saved, so
-		// LoadInGameAssets and UnloadInGameAssets stop acting.
+		// LoadInGameAssets stops acting.
 		if(returnValue)
 		{
 			LoopHandler.enableHowToPlay = 0;

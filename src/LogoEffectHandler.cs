@@ -105,6 +105,9 @@ public class LogoEffectHandler : MonoBehaviour {
 		enabled													= false;
 		
 		state													= 2;
+		
+		t														= 0;
+		objectTransform.localScale								= defaultScale;
 	}
 	
 	public virtual void OnDisable()

@@ -114,6 +114,7 @@ public class SimpleTextHandler : MonoBehaviour {
 				if(timer >= waitTTL)
 				{
 					timer											= 0;
+					acceleration									= 1f;
 					
 					state											= START_FADE_OUT;
 				}
