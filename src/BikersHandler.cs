@@ -1,5 +1,4 @@
 using UnityEngine;
-using Boo.Lang;
 
 [System.Serializable]
 public class BikersHandler : MonoBehaviour
@@ -223,18 +222,15 @@ public class BikersHandler : MonoBehaviour
 			//set pos lights 0
 			//zpos
 			Vector3 lightPos = lightsTransform.localPosition;
-			float zPos;
-			lightPos.z = zPos = 0;
+			lightPos.z = 0;
 			lightsTransform.localPosition = lightPos;
 			//ypos
-			float yPos;
 			lightPos = lightsTransform.localPosition;
-			lightPos.y = yPos = zPos;
+			lightPos.y = 0;
 			lightsTransform.localPosition = lightPos;
 			//xpos
-			float xPos;
 			lightPos = lightsTransform.localPosition;
-			lightPos.x = xPos = yPos;
+			lightPos.x = 0;
 			lightsTransform.localPosition = lightPos;
 			
 			float scale = 1;
@@ -243,15 +239,13 @@ public class BikersHandler : MonoBehaviour
 			Vector3 lightScale = lightsTransform.localScale;
 			lightScale.z = scale;
 			lightsTransform.localScale = lightScale;
-			float yScale;
 			//yscale
 			lightScale = lightsTransform.localScale;
-			lightScale.y = yScale = scale;
+			lightScale.y = scale;
 			lightsTransform.localScale = lightScale;
 			//xscale
-			float xScale;
 			lightScale = lightsTransform.localScale;
-			lightScale.x = xScale = yScale;
+			lightScale.x = scale;
 			lightsTransform.localScale = lightScale;
 		}else{
 			waitTTL = Random.Range(WAIT_TTL_MIN, WAIT_TTL_MAX);
@@ -826,7 +820,7 @@ public class BikersHandler : MonoBehaviour
 			rearWheel.Rotate(translateValue, 0, 0);
 			
 			Vector3 pos = objectTransform.position;
-			float zPos = pos.z = objectTransform.position.z - currentSpeed * deltaTime;
+			pos.z = objectTransform.position.z - currentSpeed * deltaTime;
 			objectTransform.position = pos;
 			
 			float speedMod;
@@ -837,7 +831,7 @@ public class BikersHandler : MonoBehaviour
 			if(steerState == STEER_LEFT){
 				var xPos = objectTransform.position.x + X_SPEED * speedMod * deltaTime;	//calcolo spostamento da new target
 				pos = objectTransform.position;
-				float newPos = pos.x = xPos;
+				pos.x = xPos;
 				objectTransform.position = pos;
 				
 				// Overshoot is snapped back to xToReach, so lanes land on exact values and the
@@ -845,7 +839,7 @@ public class BikersHandler : MonoBehaviour
 				if(objectTransform.position.x >= xToReach){
 					xPos = xToReach;		//spos. gia compiuti
 					pos = objectTransform.position;
-					float newPos2 = pos.x = xPos;
+					pos.x = xPos;
 					objectTransform.position = pos;
 					steerState = STEER_END;
 					
@@ -872,13 +866,13 @@ public class BikersHandler : MonoBehaviour
 			}else if(steerState == STEER_RIGHT){
 				float xPos = objectTransform.position.x - X_SPEED * speedMod * deltaTime;
 				pos = objectTransform.position;
-				float newPos = pos.x = xPos;
+				pos.x = xPos;
 				objectTransform.position = pos;
 				
 				if(objectTransform.position.x <= xToReach){
 					xPos = xToReach;
 					pos = objectTransform.position;
-					float newPos2 = pos.x = xPos;
+					pos.x = xPos;
 					objectTransform.position = pos;
 					
 					steerState = STEER_END;
@@ -920,50 +914,44 @@ public class BikersHandler : MonoBehaviour
 				// scale, as a warning of the cop behind.
 				if(!copVisibility && speedState != WAIT_PLAYER){
 					//set lights front player
-					zPos = PlayerHandler.objectTransform.position.z + 2f;
+					float zPos = PlayerHandler.objectTransform.position.z + 2f;
 					Vector3 lightPos = lightsTransform.position;
-					float newZPos;
-					lightPos.z = newZPos = zPos;
+					lightPos.z = zPos;
 					lightsTransform.position = lightPos;
 					if(lightsTransform.localScale.x != 2f){
-						var targetZScale = 2f;
+						var targetScale = 2f;
 						//zscale
 						Vector3 lightScale = lightsTransform.localScale;
-						lightScale.z = targetZScale;
+						lightScale.z = targetScale;
 						lightsTransform.localScale = lightScale;
-						float targetScaleX;
 						//yscale
 						lightScale = lightsTransform.localScale;
-						lightScale.y = targetScaleX = targetZScale;
+						lightScale.y = targetScale;
 						lightsTransform.localScale = lightScale;
 						//xscale
-						float targetScaleY;
 						lightScale = lightsTransform.localScale;
-						lightScale.x = targetScaleY = targetScaleX;
+						lightScale.x = targetScale;
 						lightsTransform.localScale = lightScale;
 					}
 				}else{
 					//set lights cop
-					zPos = objectTransform.position.z;
+					float zPos = objectTransform.position.z;
 					Vector3 lightPos = lightsTransform.position;
-					float newZPos;
-					lightPos.z = newZPos = zPos;
+					lightPos.z = zPos;
 					lightsTransform.position = lightPos;
 					if(lightsTransform.localScale.x != 1f){
-						var targetZScale = 1f;
+						var targetScale = 1f;
 						//zscale
 						Vector3 lightScale = lightsTransform.localScale;
-						lightScale.z = targetZScale;
+						lightScale.z = targetScale;
 						lightsTransform.localScale = lightScale;
-						float targetScaleX;
 						//yscale
 						lightScale = lightsTransform.localScale;
-						lightScale.y = targetScaleX = targetZScale;
+						lightScale.y = targetScale;
 						lightsTransform.localScale = lightScale;
 						//xscale
-						float targetScaleY;
 						lightScale = lightsTransform.localScale;
-						lightScale.x = targetScaleY = targetScaleX;
+						lightScale.x = targetScale;
 						lightsTransform.localScale = lightScale;
 					}
 				}
@@ -1008,7 +996,7 @@ public class BikersHandler : MonoBehaviour
 			rearWheel.Rotate(translateValue, 0, 0);
 			
 			Vector3 pos = objectTransform.position;
-			float zPos = pos.z = objectTransform.position.z - currentSpeed * deltaTime;
+			pos.z = objectTransform.position.z - currentSpeed * deltaTime;
 			objectTransform.position = pos;
 			
 		}//wend state

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -88,10 +87,10 @@ public class EnemyHandler : MonoBehaviour
 		// Example: a size.z of 4 gives a delta of 3.
 		this.colliderDelta = boxCollider.size.z * 0.5f + 1f;
 		this.currentSpeed = this.zSpeed;
-		// Range's int overload excludes the upper bound, so num is 0..100; a probability of 0
+		// Range's int overload excludes the upper bound, so roll is 0..100; a probability of 0
 		// never signals and 101 always does.
-		int num = UnityEngine.Random.Range(0, 101);
-		if (num < LevelsConfigurator.VEHICLE_ARROW_PROB && !StageHandler.trafficMode && this.type != EnemyHandler.TYPE_TRUCK)
+		int roll = UnityEngine.Random.Range(0, 101);
+		if (roll < LevelsConfigurator.VEHICLE_ARROW_PROB && !StageHandler.trafficMode && this.type != EnemyHandler.TYPE_TRUCK)
 		{
 			// Exact float comparison: only a vehicle spawned exactly on the right lane's x signals
 			// left, and only one on the left lane's x signals right. Any other x picks a side at
@@ -106,8 +105,8 @@ public class EnemyHandler : MonoBehaviour
 			}
 			else
 			{
-				num = UnityEngine.Random.Range(0, 2);
-				if (num == 0)
+				roll = UnityEngine.Random.Range(0, 2);
+				if (roll == 0)
 				{
 					this.arrowState = EnemyHandler.ARROW_ACTIVATE_LEFT;
 				}
@@ -204,12 +203,12 @@ public class EnemyHandler : MonoBehaviour
 		{
 			this.audio.Play();
 		}
-		float num = Time.deltaTime;
+		float dt = Time.deltaTime;
 		// Caps the step at 1/16 s, so a long frame can move a vehicle at most a sixteenth of a
 		// second's travel and cannot tunnel through neighbours.
-		if (num > 0.0625f)
+		if (dt > 0.0625f)
 		{
-			num = 0.0625f;
+			dt = 0.0625f;
 		}
 		if (this.state == EnemyHandler.BORN)
 		{
@@ -217,8 +216,7 @@ public class EnemyHandler : MonoBehaviour
 			// the same horn type last played.
 			if (this.audio != null && LoopHandler.enableSound != 0 && (StageHandler.currentVehicleHornType == EnemyHandler.NONE || StageHandler.currentVehicleHornType != this.vehicleHornAudioSfxType))
 			{
-				int num2 = UnityEngine.Random.Range(1, 101);
-				if (num2 <= 35)
+				if (UnityEngine.Random.Range(1, 101) <= 35)
 				{
 					StageHandler.currentVehicleHornType = this.vehicleHornAudioSfxType;
 					this.audio.PlayOneShot(this.vehicleHornAClip);
@@ -231,15 +229,15 @@ public class EnemyHandler : MonoBehaviour
 		{
 			// The look-ahead length scales with speed. Example: 20 * 15 / 31 is about 9.7 units,
 			// and at MAX_SPEED it reaches 15.
-			float num3 = this.currentSpeed * EnemyHandler.MAX_COLLIDER_SIZE / EnemyHandler.MAX_SPEED;
+			float lookAheadLength = this.currentSpeed * EnemyHandler.MAX_COLLIDER_SIZE / EnemyHandler.MAX_SPEED;
 			// This compares a float with a Vector3, so it is never equal and the box is resized
 			// every frame.
-			if (!num3.Equals(this.boundingUp.boxCollider.size))
+			if (!lookAheadLength.Equals(this.boundingUp.boxCollider.size))
 			{
-				this.boundingUp.boxCollider.size = new Vector3(this.boundingUp.boxCollider.size.x, this.boundingUp.boxCollider.size.y, num3);
+				this.boundingUp.boxCollider.size = new Vector3(this.boundingUp.boxCollider.size.x, this.boundingUp.boxCollider.size.y, lookAheadLength);
 				// The centre is pushed back by half the length plus colliderDelta, so the box lies
 				// entirely in front of the body; the vehicle faces along -z.
-				this.boundingUp.boxCollider.center = new Vector3(this.boundingUp.boxCollider.center.x, this.boundingUp.boxCollider.center.y, -(num3 * 0.5f) - this.colliderDelta);
+				this.boundingUp.boxCollider.center = new Vector3(this.boundingUp.boxCollider.center.x, this.boundingUp.boxCollider.center.y, -(lookAheadLength * 0.5f) - this.colliderDelta);
 			}
 			int i = 0;
 			EnemyHandler enemyHandler = null;
@@ -251,9 +249,9 @@ public class EnemyHandler : MonoBehaviour
 					{
 						// After a brake, acceleration climbs from 0 back to 1 at 0.5 per second,
 						// so full speed returns after about 2 s.
-						this.acceleration = Mathf.Clamp(this.acceleration + num * 0.5f, 0f, 1f);
+						this.acceleration = Mathf.Clamp(this.acceleration + dt * 0.5f, 0f, 1f);
 					}
-					this.objectTransform.position += this.zSpeed * this.objectTransform.forward * this.acceleration * num;
+					this.objectTransform.position += this.zSpeed * this.objectTransform.forward * this.acceleration * dt;
 					if (this.boundingBrake.brake)
 					{
 						this.subState = EnemyHandler.BRAKE;
@@ -292,12 +290,7 @@ public class EnemyHandler : MonoBehaviour
 						// keeps the next element from being skipped.
 						for (i = 0; i < this.boundingUp.aheadVehicleList.Count; i++)
 						{
-							object obj = this.boundingUp.aheadVehicleList[i];
-							if (!(obj is EnemyHandler))
-							{
-								obj = RuntimeServices.Coerce(obj, typeof(EnemyHandler));
-							}
-							enemyHandler = (EnemyHandler)obj;
+							enemyHandler = (EnemyHandler)this.boundingUp.aheadVehicleList[i];
 							if (enemyHandler == null)
 							{
 								((CollectionBase)this.boundingUp.aheadVehicleList).RemoveAt(i);
@@ -310,13 +303,13 @@ public class EnemyHandler : MonoBehaviour
 						}
 						if (this.acceleration != 1f)
 						{
-							this.acceleration = Mathf.Clamp(this.acceleration + num * 1f, 0f, 1f);
+							this.acceleration = Mathf.Clamp(this.acceleration + dt * 1f, 0f, 1f);
 						}
 						// Eases down at 1.5 times the speed gap per second, clamped to
 						// [zSpeedToReach, zSpeed]. Example: zSpeed 20 and target 10 lose 15
 						// units/s.
-						this.currentSpeed = Mathf.Clamp(this.currentSpeed - (this.zSpeed - this.zSpeedToReach) * 1.5f * num, this.zSpeedToReach, this.zSpeed);
-						this.objectTransform.position += this.currentSpeed * this.objectTransform.forward * this.acceleration * num;
+						this.currentSpeed = Mathf.Clamp(this.currentSpeed - (this.zSpeed - this.zSpeedToReach) * 1.5f * dt, this.zSpeedToReach, this.zSpeed);
+						this.objectTransform.position += this.currentSpeed * this.objectTransform.forward * this.acceleration * dt;
 						if (this.currentSpeed <= this.zSpeedToReach && this.rightStop.activeSelf)
 						{
 							this.rightStop.SetActive(false);
@@ -327,10 +320,10 @@ public class EnemyHandler : MonoBehaviour
 					{
 						if (this.acceleration != 1f)
 						{
-							this.acceleration = Mathf.Clamp(this.acceleration + num * 1f, 0f, 1f);
+							this.acceleration = Mathf.Clamp(this.acceleration + dt * 1f, 0f, 1f);
 						}
-						this.currentSpeed = Mathf.Clamp(this.currentSpeed - (this.zSpeed - this.zSpeedToReach) * 1.5f * num, this.zSpeedToReach, this.zSpeed);
-						this.objectTransform.position += this.currentSpeed * this.objectTransform.forward * this.acceleration * num;
+						this.currentSpeed = Mathf.Clamp(this.currentSpeed - (this.zSpeed - this.zSpeedToReach) * 1.5f * dt, this.zSpeedToReach, this.zSpeed);
+						this.objectTransform.position += this.currentSpeed * this.objectTransform.forward * this.acceleration * dt;
 						if (this.currentSpeed <= this.zSpeedToReach && this.rightStop.activeSelf)
 						{
 							this.rightStop.SetActive(false);
@@ -343,7 +336,7 @@ public class EnemyHandler : MonoBehaviour
 					// The brake state holds until the brake trigger has stayed clear for 0.5 s.
 					if (!this.boundingBrake.brake)
 					{
-						this.brakeTimer += num;
+						this.brakeTimer += dt;
 						if (this.brakeTimer >= 0.5f)
 						{
 							this.subState = EnemyHandler.NONE;
@@ -366,11 +359,11 @@ public class EnemyHandler : MonoBehaviour
 					if (this.acceleration != 0f)
 					{
 						// Braking bleeds acceleration at 5 per second, from 1 to a stop in 0.2 s.
-						this.acceleration = Mathf.Clamp(this.acceleration - 5f * num, 0f, 1f);
+						this.acceleration = Mathf.Clamp(this.acceleration - 5f * dt, 0f, 1f);
 					}
-					this.objectTransform.position += this.currentSpeed * this.objectTransform.forward * this.acceleration * num;
+					this.objectTransform.position += this.currentSpeed * this.objectTransform.forward * this.acceleration * dt;
 				}
-				bool flag = true;
+				bool signalLaneFree = true;
 				// Lane changes are decided only while no biker, or only an unseen cop, is around,
 				// and only once the vehicle is on screen.
 				if (ElementsGenerator.currentBiker == ElementsGenerator.BIKER_NONE || (ElementsGenerator.currentBiker == ElementsGenerator.BIKER_COP && !BikersHandler.copVisibility))
@@ -385,12 +378,7 @@ public class EnemyHandler : MonoBehaviour
 								{
 									for (i = 0; i < this.boundingRight.onTheRightVehicleList.Count; i++)
 									{
-										object obj = this.boundingRight.onTheRightVehicleList[i];
-										if (!(obj is EnemyHandler))
-										{
-											obj = RuntimeServices.Coerce(obj, typeof(EnemyHandler));
-										}
-										enemyHandler = (EnemyHandler)obj;
+										enemyHandler = (EnemyHandler)this.boundingRight.onTheRightVehicleList[i];
 										if (enemyHandler == null)
 										{
 											((CollectionBase)this.boundingRight.onTheRightVehicleList).RemoveAt(i);
@@ -404,12 +392,12 @@ public class EnemyHandler : MonoBehaviour
 											{
 												continue;
 											}
-											flag = false;
+											signalLaneFree = false;
 											break;
 										}
 									}
 								}
-								if (flag)
+								if (signalLaneFree)
 								{
 									this.arrowState = EnemyHandler.ARROW_RIGHT;
 									// A vehicle off the middle lane moves to the middle lane; one
@@ -456,12 +444,7 @@ public class EnemyHandler : MonoBehaviour
 								{
 									for (i = 0; i < this.boundingLeft.onTheLeftVehicleList.Count; i++)
 									{
-										object obj = this.boundingLeft.onTheLeftVehicleList[i];
-										if (!(obj is EnemyHandler))
-										{
-											obj = RuntimeServices.Coerce(obj, typeof(EnemyHandler));
-										}
-										enemyHandler = (EnemyHandler)obj;
+										enemyHandler = (EnemyHandler)this.boundingLeft.onTheLeftVehicleList[i];
 										if (enemyHandler == null)
 										{
 											((CollectionBase)this.boundingLeft.onTheLeftVehicleList).RemoveAt(i);
@@ -473,12 +456,12 @@ public class EnemyHandler : MonoBehaviour
 											{
 												continue;
 											}
-											flag = false;
+											signalLaneFree = false;
 											break;
 										}
 									}
 								}
-								if (flag)
+								if (signalLaneFree)
 								{
 									this.arrowState = EnemyHandler.ARROW_LEFT;
 									if (this.objectTransform.position.x > StageHandler.LANE_MIDDLE_POS.x + 0.1f)
@@ -517,7 +500,7 @@ public class EnemyHandler : MonoBehaviour
 						}
 					}
 				}
-				bool flag2 = true;
+				bool steerLaneFree = true;
 				if (this.arrowState == EnemyHandler.ARROW_LEFT || this.arrowState == EnemyHandler.ARROW_RIGHT)
 				{
 					// After the forewarning delay the side is checked again; if it is blocked the
@@ -530,12 +513,7 @@ public class EnemyHandler : MonoBehaviour
 							{
 								for (i = 0; i < this.boundingRight.onTheRightVehicleList.Count; i++)
 								{
-									object obj = this.boundingRight.onTheRightVehicleList[i];
-									if (!(obj is EnemyHandler))
-									{
-										obj = RuntimeServices.Coerce(obj, typeof(EnemyHandler));
-									}
-									enemyHandler = (EnemyHandler)obj;
+									enemyHandler = (EnemyHandler)this.boundingRight.onTheRightVehicleList[i];
 									if (enemyHandler == null)
 									{
 										((CollectionBase)this.boundingRight.onTheRightVehicleList).RemoveAt(i);
@@ -547,12 +525,12 @@ public class EnemyHandler : MonoBehaviour
 										{
 											continue;
 										}
-										flag2 = false;
+										steerLaneFree = false;
 										break;
 									}
 								}
 							}
-							if (flag2)
+							if (steerLaneFree)
 							{
 								this.arrowState = EnemyHandler.STEER_RIGHT;
 							}
@@ -563,12 +541,7 @@ public class EnemyHandler : MonoBehaviour
 							{
 								for (i = 0; i < this.boundingLeft.onTheLeftVehicleList.Count; i++)
 								{
-									object obj = this.boundingLeft.onTheLeftVehicleList[i];
-									if (!(obj is EnemyHandler))
-									{
-										obj = RuntimeServices.Coerce(obj, typeof(EnemyHandler));
-									}
-									enemyHandler = (EnemyHandler)obj;
+									enemyHandler = (EnemyHandler)this.boundingLeft.onTheLeftVehicleList[i];
 									if (enemyHandler == null)
 									{
 										((CollectionBase)this.boundingLeft.onTheLeftVehicleList).RemoveAt(i);
@@ -580,12 +553,12 @@ public class EnemyHandler : MonoBehaviour
 										{
 											continue;
 										}
-										flag2 = false;
+										steerLaneFree = false;
 										break;
 									}
 								}
 							}
-							if (flag2)
+							if (steerLaneFree)
 							{
 								this.arrowState = EnemyHandler.STEER_LEFT;
 							}
@@ -593,7 +566,7 @@ public class EnemyHandler : MonoBehaviour
 					}
 					else
 					{
-						this.arrowTimer += num;
+						this.arrowTimer += dt;
 					}
 				}
 				if (this.arrowState == EnemyHandler.STEER_LEFT && this.subState != EnemyHandler.BRAKE)
@@ -604,7 +577,7 @@ public class EnemyHandler : MonoBehaviour
 					{
 						// Yaw eases at 0.1 per second toward 0, so a full return takes up to 10 s
 						// of in-game time.
-						this.yRotAcc = Mathf.Clamp(this.yRotAcc - 0.1f * num, 0f, 1f);
+						this.yRotAcc = Mathf.Clamp(this.yRotAcc - 0.1f * dt, 0f, 1f);
 						this.rotVec.x = (this.rotVec.z = 0f);
 						this.rotVec.y = 180f - EnemyHandler.MAX_Y_ROT * this.yRotAcc;
 						this.objectTransform.localEulerAngles = this.rotVec;
@@ -615,7 +588,7 @@ public class EnemyHandler : MonoBehaviour
 					}
 					else
 					{
-						this.yRotAcc = Mathf.Clamp(this.yRotAcc + 0.1f * num, 0f, 1f);
+						this.yRotAcc = Mathf.Clamp(this.yRotAcc + 0.1f * dt, 0f, 1f);
 						this.rotVec.x = (this.rotVec.z = 0f);
 						this.rotVec.y = 180f - EnemyHandler.MAX_Y_ROT * this.yRotAcc;
 						this.objectTransform.localEulerAngles = this.rotVec;
@@ -625,7 +598,7 @@ public class EnemyHandler : MonoBehaviour
 				{
 					if (this.objectTransform.position.x <= this.xToReach || Mathf.Abs(this.objectTransform.position.x - this.xToReach) <= 2f)
 					{
-						this.yRotAcc = Mathf.Clamp(this.yRotAcc - 0.1f * num, 0f, 1f);
+						this.yRotAcc = Mathf.Clamp(this.yRotAcc - 0.1f * dt, 0f, 1f);
 						this.rotVec.x = (this.rotVec.z = 0f);
 						this.rotVec.y = 180f + EnemyHandler.MAX_Y_ROT * this.yRotAcc;
 						this.objectTransform.localEulerAngles = this.rotVec;
@@ -636,7 +609,7 @@ public class EnemyHandler : MonoBehaviour
 					}
 					else
 					{
-						this.yRotAcc = Mathf.Clamp(this.yRotAcc + 0.1f * num, 0f, 1f);
+						this.yRotAcc = Mathf.Clamp(this.yRotAcc + 0.1f * dt, 0f, 1f);
 						this.rotVec.x = (this.rotVec.z = 0f);
 						this.rotVec.y = 180f + EnemyHandler.MAX_Y_ROT * this.yRotAcc;
 						this.objectTransform.localEulerAngles = this.rotVec;
@@ -656,15 +629,15 @@ public class EnemyHandler : MonoBehaviour
 					{
 						if (this.objectTransform.position.x > this.xToReach)
 						{
-							this.objectTransform.position = new Vector3(this.objectTransform.position.x - num * 0.5f, this.objectTransform.position.y, this.objectTransform.position.z);
+							this.objectTransform.position = new Vector3(this.objectTransform.position.x - dt * 0.5f, this.objectTransform.position.y, this.objectTransform.position.z);
 						}
 						else if (this.objectTransform.position.x < this.xToReach)
 						{
-							this.objectTransform.position = new Vector3(this.objectTransform.position.x + num * 0.5f, this.objectTransform.position.y, this.objectTransform.position.z);
+							this.objectTransform.position = new Vector3(this.objectTransform.position.x + dt * 0.5f, this.objectTransform.position.y, this.objectTransform.position.z);
 						}
 						// Snaps onto the lane once within one step, so the x position does not
 						// oscillate around the target.
-						if (Mathf.Abs(this.objectTransform.position.x - this.xToReach) <= num * 0.5f)
+						if (Mathf.Abs(this.objectTransform.position.x - this.xToReach) <= dt * 0.5f)
 						{
 							this.objectTransform.position = new Vector3(this.xToReach, this.objectTransform.position.y, this.objectTransform.position.z);
 						}
@@ -672,7 +645,7 @@ public class EnemyHandler : MonoBehaviour
 				}
 				if (this.arrowState == EnemyHandler.ARROW_RIGHT || this.arrowState == EnemyHandler.STEER_RIGHT)
 				{
-					this.arrowFlashTimer += num;
+					this.arrowFlashTimer += dt;
 					if (this.arrowFlashTimer >= EnemyHandler.ARROW_FLASH_TTL)
 					{
 						this.arrowFlashTimer = 0f;
@@ -688,7 +661,7 @@ public class EnemyHandler : MonoBehaviour
 				}
 				else if (this.arrowState == EnemyHandler.ARROW_LEFT || this.arrowState == EnemyHandler.STEER_LEFT)
 				{
-					this.arrowFlashTimer += num;
+					this.arrowFlashTimer += dt;
 					if (this.arrowFlashTimer >= EnemyHandler.ARROW_FLASH_TTL)
 					{
 						this.arrowFlashTimer = 0f;
@@ -726,20 +699,20 @@ public class EnemyHandler : MonoBehaviour
 		}
 		else if (this.state == EnemyHandler.DEAD)
 		{
-			this.deathTimer += num;
+			this.deathTimer += dt;
 			if (this.deathTimer >= EnemyHandler.DEATH_TTL)
 			{
-				this.deathAcc = Mathf.Clamp(this.deathAcc - 3f * num, 0f, 1f);
+				this.deathAcc = Mathf.Clamp(this.deathAcc - 3f * dt, 0f, 1f);
 			}
 			// A dead vehicle slides toward the player at the player's speed plus 5; after
 			// DEATH_TTL it decays to a stop within about 0.33 s.
-			float num4 = (PlayerHandler.currentSpeed + 5f) * this.deathAcc * num;
-			this.objectTransform.position = new Vector3(this.objectTransform.position.x, this.objectTransform.position.y, this.objectTransform.position.z - num4);
-			this.t += 5f * num;
+			float slideDistance = (PlayerHandler.currentSpeed + 5f) * this.deathAcc * dt;
+			this.objectTransform.position = new Vector3(this.objectTransform.position.x, this.objectTransform.position.y, this.objectTransform.position.z - slideDistance);
+			this.t += 5f * dt;
 			// The height bounces between 0 and 3 as part of the spin-out.
-			float num5 = Mathf.PingPong(this.t, 3f);
-			this.objectTransform.position = new Vector3(this.objectTransform.position.x, num5, this.objectTransform.position.z);
-			this.objectTransform.Rotate(0f, this.deathRotSpeed * this.deathAcc * num, 0f);
+			float height = Mathf.PingPong(this.t, 3f);
+			this.objectTransform.position = new Vector3(this.objectTransform.position.x, height, this.objectTransform.position.z);
+			this.objectTransform.Rotate(0f, this.deathRotSpeed * this.deathAcc * dt, 0f);
 		}
 	}
 
