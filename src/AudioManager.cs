@@ -201,16 +201,16 @@ public class AudioManager : MonoBehaviour
 		{
 			return;
 		}
-		float num = Time.deltaTime;
+		float dt = Time.deltaTime;
 		// Caps the step at 1/16 s so one long frame cannot finish a fade at once.
-		if (num > 0.0625f)
+		if (dt > 0.0625f)
 		{
-			num = 0.0625f;
+			dt = 0.0625f;
 		}
 		if (fadeState == MUSIC_FADE_OUT_THEN_PLAY)
 		{
 			// Fades out at 2 volume units per second, so from 1.0 it reaches 0 in half a second.
-			aSourceMusic.volume -= num * 2;
+			aSourceMusic.volume -= dt * 2;
 			if (!(aSourceMusic.volume > 0))
 			{
 				aSourceMusic.volume = 0;
@@ -240,7 +240,7 @@ public class AudioManager : MonoBehaviour
 		{
 			// Pausing and stopping fade at twice the rate of a switch, from 1.0 to 0 in a quarter
 			// second.
-			aSourceMusic.volume -= num * 4;
+			aSourceMusic.volume -= dt * 4;
 			if (!(aSourceMusic.volume > 0))
 			{
 				aSourceMusic.volume = 0;
@@ -264,7 +264,7 @@ public class AudioManager : MonoBehaviour
 		}
 		else if (fadeState == MUSIC_FADE_OUT_THEN_STOP)
 		{
-			aSourceMusic.volume -= num * 4;
+			aSourceMusic.volume -= dt * 4;
 			if (!(aSourceMusic.volume > 0))
 			{
 				aSourceMusic.volume = 0;
@@ -288,7 +288,7 @@ public class AudioManager : MonoBehaviour
 		}
 		else if (fadeState == MUSIC_FADE_IN)
 		{
-			aSourceMusic.volume += num * 2;
+			aSourceMusic.volume += dt * 2;
 			// Stops at the volume captured in Awake rather than 1.
 			if (!(aSourceMusic.volume < defaultMusicVolume))
 			{

@@ -116,10 +116,10 @@ public class BonusHandler : MonoBehaviour
 		{
 			return;
 		}
-		float num = Time.deltaTime;
-		if (num > 0.0625f)
+		float dt = Time.deltaTime;
+		if (dt > 0.0625f)
 		{
-			num = 0.0625f;
+			dt = 0.0625f;
 		}
 		// BORN lasts one frame before LIVE, so a trigger in the first visible frame is ignored.
 		if (state == BORN)
@@ -130,26 +130,26 @@ public class BonusHandler : MonoBehaviour
 		{
 			if (bonusType == TYPE_COIN)
 			{
-				objectTransform.Rotate(0, num * 400, 0);
+				objectTransform.Rotate(0, dt * 400, 0);
 			}
 			else
 			{
-				objectTransform.Rotate(0, 0, num * 200);
+				objectTransform.Rotate(0, 0, dt * 200);
 			}
 			if (bonusType == TYPE_STAR || bonusType == TYPE_MAGNET)
 			{
-				angleRot += num;
+				angleRot += dt;
 				// Pulses at 12 rad/s with a 0.5 swing; the negative half is clamped, so scale
 				// moves between 1 and 1.5.
-				float num2 = Mathf.Sin(angleRot * 12) * 0.5f;
-				objectTransform.localScale = new Vector3(1, 1, 1) + new Vector3(num2, num2, 0);
+				float pulse = Mathf.Sin(angleRot * 12) * 0.5f;
+				objectTransform.localScale = new Vector3(1, 1, 1) + new Vector3(pulse, pulse, 0);
 				if (!(objectTransform.localScale.x >= 1f))
 				{
 					objectTransform.localScale = new Vector3(1, 1, 1);
 				}
 				// Stars and magnets drift toward the player at EnemyHandler.MAX_SPEED on top of
 				// the track motion.
-				float z = objectTransform.parent.position.z - EnemyHandler.MAX_SPEED * num;
+				float z = objectTransform.parent.position.z - EnemyHandler.MAX_SPEED * dt;
 				Vector3 position = objectTransform.parent.position;
 				position.z = z;
 				objectTransform.parent.position = position;
@@ -163,12 +163,12 @@ public class BonusHandler : MonoBehaviour
 					dirVec.Normalize();
 					// Pull strength grows 5 per second and caps at 10, which it reaches after 2
 					// seconds.
-					acc = Mathf.Clamp(acc + num * 5f, 0, 10f);
-					float x = objectTransform.parent.position.x + dirVec.x * num * acc * PlayerHandler.currentSpeed;
+					acc = Mathf.Clamp(acc + dt * 5f, 0, 10f);
+					float x = objectTransform.parent.position.x + dirVec.x * dt * acc * PlayerHandler.currentSpeed;
 					Vector3 position = objectTransform.parent.position;
 					position.x = x;
 					objectTransform.parent.position = position;
-					float z = objectTransform.parent.position.z + dirVec.z * num * acc * PlayerHandler.currentSpeed;
+					float z = objectTransform.parent.position.z + dirVec.z * dt * acc * PlayerHandler.currentSpeed;
 					position = objectTransform.parent.position;
 					position.z = z;
 					objectTransform.parent.position = position;
@@ -213,8 +213,8 @@ public class BonusHandler : MonoBehaviour
 		// Only live elements react, so a bonus being freed cannot be picked up twice.
 		if (state == LIVE)
 		{
-			int num = other.gameObject.layer;
-			if (num == StageHandler.PLAYER)
+			int layer = other.gameObject.layer;
+			if (layer == StageHandler.PLAYER)
 			{
 				state = DEAD;
 				if (bonusType == TYPE_COIN)
@@ -240,7 +240,7 @@ public class BonusHandler : MonoBehaviour
 					AudioManager.PlaySoundFX(AudioManager.BONUS_MAGNET);
 				}
 			}
-			else if (num == StageHandler.MAGNET_FIELD)
+			else if (layer == StageHandler.MAGNET_FIELD)
 			{
 				subState = REACH_PLAYER;
 				magnetTransform = other.gameObject.transform;

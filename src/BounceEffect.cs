@@ -74,19 +74,18 @@ public class BounceEffect : MonoBehaviour
 
 	public virtual void Update()
 	{
-		BounceEffect bounceEffect = this;
 		if (LoopHandler.gameInPause)
 		{
 			return;
 		}
-		float num = Time.deltaTime;
-		if (num > 0.0625f)
+		float dt = Time.deltaTime;
+		if (dt > 0.0625f)
 		{
-			num = 0.0625f;
+			dt = 0.0625f;
 		}
 		if (state == 0)
 		{
-			if (bounceEffect.Bounce(num))
+			if (Bounce(dt))
 			{
 				state = 1;
 			}
@@ -103,18 +102,16 @@ public class BounceEffect : MonoBehaviour
 		bool result;
 		if (!(t >= 1))
 		{
-			float a = P1_BOUNCE * t;
-			float x = P2_BOUNCE;
 			// Height falls off linearly to 0 at t = 1; the absolute value keeps scale at or above
 			// the default, e.g. MAX_SCALE 4 at t = 0.25 gives up to 3 over default.
-			float num = Mathf.Cos(a + x) * (MAX_SCALE * (1 - t));
-			if (!(num >= 0))
+			float scale = Mathf.Cos(P1_BOUNCE * t + P2_BOUNCE) * (MAX_SCALE * (1 - t));
+			if (!(scale >= 0))
 			{
-				num = -num;
+				scale = -scale;
 			}
-			num += defaultScale.x;
-			tmpVec.x = num;
-			tmpVec.y = num;
+			scale += defaultScale.x;
+			tmpVec.x = scale;
+			tmpVec.y = scale;
 			// Z keeps its default so only x and y bounce.
 			tmpVec.z = defaultScale.z;
 			objectTransform.localScale = tmpVec;

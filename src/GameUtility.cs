@@ -8,15 +8,14 @@ public class GameUtility : MonoBehaviour
 	{
 		// 57.29578 converts radians to degrees. Only x and y are used, and the result is not
 		// wrapped, so it can exceed 180 in magnitude.
-		float num = 57.29578f * (Mathf.Atan2(vecN1.y, vecN1.x) - Mathf.Atan2(vecN2.y, vecN2.x));
-		return (!(Mathf.Abs(num) > 0.001f)) ? 0f : num;
+		float angle = 57.29578f * (Mathf.Atan2(vecN1.y, vecN1.x) - Mathf.Atan2(vecN2.y, vecN2.x));
+		return (!(Mathf.Abs(angle) > 0.001f)) ? 0f : angle;
 	}
 
 	public static float ComputeOrientedAngleSlow2(Vector3 v1, Vector3 v2)
 	{
-		float num = Vector3.Dot(v1, v2);
-		float num2 = Vector3.Angle(v1, v2);
-		return (!(Mathf.Abs(num2) > 0.001f)) ? 0f : ((!(Vector3.Cross(v2, v1).z >= 0f)) ? (-num2) : num2);
+		float angle = Vector3.Angle(v1, v2);
+		return (!(Mathf.Abs(angle) > 0.001f)) ? 0f : ((!(Vector3.Cross(v2, v1).z >= 0f)) ? (-angle) : angle);
 	}
 
 	/// <summary>
@@ -25,7 +24,7 @@ public class GameUtility : MonoBehaviour
 	/// </summary>
 	public static float ComputeOrientedAngleFast(Vector3 v1, Vector3 v2)
 	{
-		float num = 57.29578f * Mathf.Acos(Vector3.Dot(v1, v2));
-		return (!(Mathf.Abs(num) > 0.001f)) ? 0f : ((!(Vector3.Cross(v2, v1).z >= 0f)) ? (-num) : num);
+		float angle = 57.29578f * Mathf.Acos(Vector3.Dot(v1, v2));
+		return (!(Mathf.Abs(angle) > 0.001f)) ? 0f : ((!(Vector3.Cross(v2, v1).z >= 0f)) ? (-angle) : angle);
 	}
 }

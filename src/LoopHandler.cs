@@ -2778,7 +2778,7 @@ public class LoopHandler : MonoBehaviour
 	
 	private void UnloadUnusedGameAssets()
 	{
-		GameObject obj = null;
+		GameObject tapjoyPluginObject = null;
 		
 		if(devicePlatform == PLATFORM_ANDROID)
 		{
@@ -2792,10 +2792,10 @@ public class LoopHandler : MonoBehaviour
 
 		else
 		{
-			obj = GameObject.Find("TapjoyPlugin");
+			tapjoyPluginObject = GameObject.Find("TapjoyPlugin");
 			
-			if(obj != null)
-				Destroy(obj);
+			if(tapjoyPluginObject != null)
+				Destroy(tapjoyPluginObject);
 		}
 
         SocialGaming.UnloadUnusedGameAssets();

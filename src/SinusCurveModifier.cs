@@ -51,17 +51,17 @@ public class SinusCurveModifier : MonoBehaviour
 		{
 			return;
 		}
-		float num = Time.deltaTime;
-		if (num > 0.0625f)
+		float dt = Time.deltaTime;
+		if (dt > 0.0625f)
 		{
-			num = 0.0625f;
+			dt = 0.0625f;
 		}
-		timer += num;
+		timer += dt;
 		// Starts at index, so vertices before it keep last frame's values until index goes back to
 		// 0.
 		for (int i = index; i < currentVertices.Length; i++)
 		{
-			Vector3 vector = baseHeight[i];
+			Vector3 vertex = baseHeight[i];
 			// Every 0.06 s of play one vertex gets double amplitude and becomes the new start
 			// index.
 			if (timer < 0.06f)
@@ -70,15 +70,15 @@ public class SinusCurveModifier : MonoBehaviour
 				{
 					// The phase is the vertex's own x+y+z, so neighbours are offset and the
 					// surface ripples instead of moving as one.
-					vector.x += Mathf.Sin(Time.time * speed + baseHeight[i].x + baseHeight[i].y + baseHeight[i].z) * scale;
+					vertex.x += Mathf.Sin(Time.time * speed + baseHeight[i].x + baseHeight[i].y + baseHeight[i].z) * scale;
 				}
 				else if (axis == AXIS_Y)
 				{
-					vector.y += Mathf.Sin(Time.time * speed + baseHeight[i].x + baseHeight[i].y + baseHeight[i].z) * scale;
+					vertex.y += Mathf.Sin(Time.time * speed + baseHeight[i].x + baseHeight[i].y + baseHeight[i].z) * scale;
 				}
 				else if (axis == AXIS_Z)
 				{
-					vector.z += Mathf.Sin(Time.time * speed + baseHeight[i].x + baseHeight[i].y + baseHeight[i].z) * scale;
+					vertex.z += Mathf.Sin(Time.time * speed + baseHeight[i].x + baseHeight[i].y + baseHeight[i].z) * scale;
 				}
 			}
 			else
@@ -87,18 +87,18 @@ public class SinusCurveModifier : MonoBehaviour
 				timer = 0f;
 				if (axis == AXIS_X)
 				{
-					vector.x += Mathf.Sin(Time.time * speed + baseHeight[i].x + baseHeight[i].y + baseHeight[i].z) * (scale * 2);
+					vertex.x += Mathf.Sin(Time.time * speed + baseHeight[i].x + baseHeight[i].y + baseHeight[i].z) * (scale * 2);
 				}
 				else if (axis == AXIS_Y)
 				{
-					vector.y += Mathf.Sin(Time.time * speed + baseHeight[i].x + baseHeight[i].y + baseHeight[i].z) * (scale * 2);
+					vertex.y += Mathf.Sin(Time.time * speed + baseHeight[i].x + baseHeight[i].y + baseHeight[i].z) * (scale * 2);
 				}
 				else if (axis == AXIS_Z)
 				{
-					vector.z += Mathf.Sin(Time.time * speed + baseHeight[i].x + baseHeight[i].y + baseHeight[i].z) * (scale * 2);
+					vertex.z += Mathf.Sin(Time.time * speed + baseHeight[i].x + baseHeight[i].y + baseHeight[i].z) * (scale * 2);
 				}
 			}
-			currentVertices[i] = vector;
+			currentVertices[i] = vertex;
 		}
 		if (index >= currentVertices.Length)
 		{

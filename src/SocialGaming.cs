@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using Boo.Lang.Runtime;
 using UnityEngine;
-using Runtime = Boo.Lang.Runtime.RuntimeServices;
 
 [System.Serializable]
 public class SocialGaming : MonoBehaviour
@@ -66,11 +64,10 @@ public class SocialGaming : MonoBehaviour
 		// platform.
 		if ((platform != GAME_CENTER) || (state == DISABLED))
 		{
-			GameObject gameObject = GameObject.Find("GameCenterManager");
-			bool flag = gameObject != null;
-			if (flag)
+			GameObject gameCenterManager = GameObject.Find("GameCenterManager");
+			if (gameCenterManager != null)
 			{
-				UnityEngine.Object.Destroy(gameObject);
+				UnityEngine.Object.Destroy(gameCenterManager);
 			}
 		}
 	}
@@ -96,8 +93,7 @@ public class SocialGaming : MonoBehaviour
 		}
 		else
 		{
-			bool flag = ptf == HEY_ZAP;
-			if (flag)
+			if (ptf == HEY_ZAP)
 			{
 				platform = ptf;
 				state = DISCONNECTED;
@@ -117,16 +113,14 @@ public class SocialGaming : MonoBehaviour
 		state = CONNECTED;
 		// Saved pending scores are keyed per player as identifier, a dash, then the leaderboard
 		// id, e.g. "abc" gives "abc-dmracing_leaderboard_beginner".
-		scoreStage01ToPost = PlayerPrefs.GetInt(Runtime.op_Addition(Runtime.op_Addition(playerIdentifier, "-"), HIGHSCORES_BEGINNER_LB_ID), 0);
-		scoreStage02ToPost = PlayerPrefs.GetInt(Runtime.op_Addition(Runtime.op_Addition(playerIdentifier, "-"), HIGHSCORES_ADVANCED_LB_ID), 0);
+		scoreStage01ToPost = PlayerPrefs.GetInt(playerIdentifier + "-" + HIGHSCORES_BEGINNER_LB_ID, 0);
+		scoreStage02ToPost = PlayerPrefs.GetInt(playerIdentifier + "-" + HIGHSCORES_ADVANCED_LB_ID, 0);
 		// Only positive scores are posted; 0 means nothing is pending for that board.
-		bool flag = scoreStage01ToPost > 0;
-		if (flag)
+		if (scoreStage01ToPost > 0)
 		{
 			PostScore(scoreStage01ToPost, HIGHSCORES_BEGINNER_LB_ID);
 		}
-		bool flag2 = scoreStage02ToPost > 0;
-		if (flag2)
+		if (scoreStage02ToPost > 0)
 		{
 			PostScore(scoreStage02ToPost, HIGHSCORES_ADVANCED_LB_ID);
 		}
@@ -145,48 +139,42 @@ public class SocialGaming : MonoBehaviour
 
 	public static void ReportScoreFinished(string leaderBoardId)
 	{
-		bool flag = leaderBoardId == HIGHSCORES_BEGINNER_LB_ID;
-		if (flag)
+		if (leaderBoardId == HIGHSCORES_BEGINNER_LB_ID)
 		{
 			scoreStage01ToPost = 0;
 			// Clears both the in-memory and the saved pending score, so the next sign-in does not
 			// post this board again.
-			PlayerPrefs.SetInt(Runtime.op_Addition(Runtime.op_Addition(playerIdentifier, "-"), HIGHSCORES_BEGINNER_LB_ID), 0);
+			PlayerPrefs.SetInt(playerIdentifier + "-" + HIGHSCORES_BEGINNER_LB_ID, 0);
 		}
 		else
 		{
 			// Any other leaderboard id leaves both pending scores untouched.
-			bool flag2 = leaderBoardId == HIGHSCORES_ADVANCED_LB_ID;
-			if (flag2)
+			if (leaderBoardId == HIGHSCORES_ADVANCED_LB_ID)
 			{
 				scoreStage02ToPost = 0;
-				PlayerPrefs.SetInt(Runtime.op_Addition(Runtime.op_Addition(playerIdentifier, "-"), HIGHSCORES_ADVANCED_LB_ID), 0);
+				PlayerPrefs.SetInt(playerIdentifier + "-" + HIGHSCORES_ADVANCED_LB_ID, 0);
 			}
 		}
 	}
 
 	public static void ReportScoreFailed(string error)
 	{
-		bool flag = scoreStage01ToPost > 0;
-		if (flag)
+		if (scoreStage01ToPost > 0)
 		{
 			// Only raises the stored pending score, never lowers it: stored 120 and pending 100
 			// leaves 120, while pending 150 overwrites it with 150.
-			int @int = PlayerPrefs.GetInt(Runtime.op_Addition(Runtime.op_Addition(playerIdentifier, "-"), HIGHSCORES_BEGINNER_LB_ID), 0);
-			bool flag2 = scoreStage01ToPost > @int;
-			if (flag2)
+			int storedScore = PlayerPrefs.GetInt(playerIdentifier + "-" + HIGHSCORES_BEGINNER_LB_ID, 0);
+			if (scoreStage01ToPost > storedScore)
 			{
-				PlayerPrefs.SetInt(Runtime.op_Addition(Runtime.op_Addition(playerIdentifier, "-"), HIGHSCORES_BEGINNER_LB_ID), scoreStage01ToPost);
+				PlayerPrefs.SetInt(playerIdentifier + "-" + HIGHSCORES_BEGINNER_LB_ID, scoreStage01ToPost);
 			}
 		}
-		bool flag3 = scoreStage02ToPost > 0;
-		if (flag3)
+		if (scoreStage02ToPost > 0)
 		{
-			int int2 = PlayerPrefs.GetInt(Runtime.op_Addition(Runtime.op_Addition(playerIdentifier, "-"), HIGHSCORES_ADVANCED_LB_ID), 0);
-			bool flag4 = scoreStage02ToPost > int2;
-			if (flag4)
+			int storedScore = PlayerPrefs.GetInt(playerIdentifier + "-" + HIGHSCORES_ADVANCED_LB_ID, 0);
+			if (scoreStage02ToPost > storedScore)
 			{
-				PlayerPrefs.SetInt(Runtime.op_Addition(Runtime.op_Addition(playerIdentifier, "-"), HIGHSCORES_ADVANCED_LB_ID), scoreStage02ToPost);
+				PlayerPrefs.SetInt(playerIdentifier + "-" + HIGHSCORES_ADVANCED_LB_ID, scoreStage02ToPost);
 			}
 		}
 	}
@@ -218,23 +206,18 @@ public class SocialGaming : MonoBehaviour
 
 	public static void AuthenticatePlayer()
 	{
-		bool flag = state == DISABLED;
-		if (!flag)
+		if (state != DISABLED)
 		{
-			bool flag2 = platform == GAME_CENTER;
-			if (!flag2)
+			if (platform != GAME_CENTER)
 			{
-				bool flag3 = platform == PLAY_GAMES;
-				if (flag3)
+				if (platform == PLAY_GAMES)
 				{
-					bool flag4 = !PlayGameServices.isSignedIn();
-					if (flag4)
+					if (!PlayGameServices.isSignedIn())
 					{
 						PlayGameServices.init("YOUR_CLIENT_ID.apps.googleusercontent.com", false, false, true);
 						PlayGameServices.setToastSettings(GPGToastPlacement.BOTTOM_CENTER);
 						// A state already CONNECTED is kept rather than moved back to CONNECTING.
-						bool flag5 = state != CONNECTED;
-						if (flag5)
+						if (state != CONNECTED)
 						{
 							state = CONNECTING;
 						}
@@ -246,32 +229,26 @@ public class SocialGaming : MonoBehaviour
 
 	public static void ShowLeaderboards()
 	{
-		bool flag = state == DISABLED;
-		if (!flag)
+		if (state != DISABLED)
 		{
-			bool flag2 = platform == GAME_CENTER;
-			if (!flag2)
+			if (platform != GAME_CENTER)
 			{
-				bool flag3 = platform == PLAY_GAMES;
-				if (flag3)
+				if (platform == PLAY_GAMES)
 				{
-					bool flag5 = PlayGameServices.isSignedIn();
-					if (flag5)
+					if (PlayGameServices.isSignedIn())
 					{
 						PlayGameServices.showLeaderboards();
 					}
 					else
 					{
 						PlayGameServices.authenticate();
-						bool flag6 = state != CONNECTED;
-						if (flag6)
+						if (state != CONNECTED)
 						{
 							state = CONNECTING;
 						}
 						// Sign-in is checked again after authenticate(), so the leaderboards open
 						// only if sign-in has completed by this point.
-						bool flag7 = PlayGameServices.isSignedIn();
-						if (flag7)
+						if (PlayGameServices.isSignedIn())
 						{
 							PlayGameServices.showLeaderboards();
 						}
@@ -283,23 +260,20 @@ public class SocialGaming : MonoBehaviour
 
 	public static bool IsPlayerAuthenticated()
 	{
-		bool flag = state == DISABLED;
 		bool result;
-		if (flag)
+		if (state == DISABLED)
 		{
 			result = false;
 		}
 		else
 		{
-			bool flag2 = platform == GAME_CENTER;
-			if (flag2)
+			if (platform == GAME_CENTER)
 			{
 				result = false;
 			}
 			else
 			{
-				bool flag3 = platform == PLAY_GAMES;
-				if (flag3)
+				if (platform == PLAY_GAMES)
 				{
 					// Play Games is the only platform that can report an authenticated player.
 					result = PlayGameServices.isSignedIn();
@@ -315,11 +289,9 @@ public class SocialGaming : MonoBehaviour
 
 	public static void ClearSocialGamingData()
 	{
-		bool flag = state == DISABLED;
-		if (!flag)
+		if (state != DISABLED)
 		{
-			bool flag2 = platform == GAME_CENTER;
-			if (flag2)
+			if (platform == GAME_CENTER)
 			{
 				scoreStage01ToPost = 0;
 				scoreStage02ToPost = 0;
@@ -329,30 +301,24 @@ public class SocialGaming : MonoBehaviour
 
 	public static void PostScore(int score, string leaderboardID)
 	{
-		bool flag = state == DISABLED;
-		if (!flag)
+		if (state != DISABLED)
 		{
-			bool flag2 = platform == GAME_CENTER;
-			if (!flag2)
+			if (platform != GAME_CENTER)
 			{
-				bool flag3 = platform == PLAY_GAMES;
-				if (flag3)
+				if (platform == PLAY_GAMES)
 				{
 					// Nothing is sent unless the service reports a signed-in player.
-					bool flag4 = PlayGameServices.isSignedIn();
-					if (flag4)
+					if (PlayGameServices.isSignedIn())
 					{
 						// Maps the game's own leaderboard names to service ids; any other name
 						// sends nothing.
-						bool flag5 = leaderboardID == HIGHSCORES_BEGINNER_LB_ID;
-						if (flag5)
+						if (leaderboardID == HIGHSCORES_BEGINNER_LB_ID)
 						{
 							PlayGameServices.submitScore("YOUR_BEGINNER_LEADERBOARD_ID", score);
 						}
 						else
 						{
-							bool flag6 = leaderboardID == HIGHSCORES_ADVANCED_LB_ID;
-							if (flag6)
+							if (leaderboardID == HIGHSCORES_ADVANCED_LB_ID)
 							{
 								PlayGameServices.submitScore("YOUR_ADVANCED_LEADERBOARD_ID", score);
 							}
@@ -366,8 +332,7 @@ public class SocialGaming : MonoBehaviour
 	public static bool CheckConnectionToGooglePlus()
 	{
 		bool result;
-		bool flag = state == DISABLED;
-		if (flag)
+		if (state == DISABLED)
 		{
 			result = false;
 		}
@@ -375,8 +340,7 @@ public class SocialGaming : MonoBehaviour
 		{
 			// Reads the service directly, whatever the platform, and resets the identifier and
 			// state when it reports no signed-in player.
-			bool flag2 = !PlayGameServices.isSignedIn();
-			if (flag2)
+			if (!PlayGameServices.isSignedIn())
 			{
 				UserSignedOutEvent();
 				result = false;
