@@ -611,7 +611,7 @@ public class ElementsGenerator : UnityEngine.MonoBehaviour
 		int prob02 = 0;
 		int prob03 = 0;
 		int prob04 = 0;
-		int possibleBikerList = 0;
+		int sideRoll = 0;
 		UnityEngine.Vector3 randomizedPos = default(UnityEngine.Vector3);
 		UnityEngine.BoxCollider objectBoxCollider = null;
 		UnityEngine.Transform tempPrefab = null;
@@ -629,14 +629,14 @@ public class ElementsGenerator : UnityEngine.MonoBehaviour
 				// A rival is held back while a cop is pending, and never appears in traffic mode.
 				if (UnityEngine.Random.Range(0, 101) < LevelsConfigurator.BIKER_RIVAL_PROB && !StageHandler.trafficMode && !PlayerHandler.needCop)
 				{
-					possibleBikerList = UnityEngine.Random.Range(1, 101);
-					if (possibleBikerList <= 50)
+					sideRoll = UnityEngine.Random.Range(1, 101);
+					if (sideRoll <= 50)
 					{
 						// Bikers are placed at half the lane x, between the middle lane and a side
 						// lane, so they don't line up with lane traffic.
 						randomizedPos = new UnityEngine.Vector3(StageHandler.LANE_LEFT_POS.x * 0.5f, 0, camTransform.position.z - DEFAULT_ELEMENTS_POS_FACTOR);
 					}
-					else if (possibleBikerList <= 100)
+					else if (sideRoll <= 100)
 					{
 						randomizedPos = new UnityEngine.Vector3(StageHandler.LANE_RIGHT_POS.x * 0.5f, 0, camTransform.position.z - DEFAULT_ELEMENTS_POS_FACTOR);
 					}
@@ -674,12 +674,12 @@ public class ElementsGenerator : UnityEngine.MonoBehaviour
 				// when the turn passes with nothing placed.
 				if (PlayerHandler.needCop && !StageHandler.trafficMode)
 				{
-					possibleBikerList = UnityEngine.Random.Range(1, 101);
-					if (possibleBikerList <= 50)
+					sideRoll = UnityEngine.Random.Range(1, 101);
+					if (sideRoll <= 50)
 					{
 						randomizedPos = new UnityEngine.Vector3(StageHandler.LANE_LEFT_POS.x * 0.5f, 0, camTransform.position.z - DEFAULT_ELEMENTS_POS_FACTOR);
 					}
-					else if (possibleBikerList <= 100)
+					else if (sideRoll <= 100)
 					{
 						randomizedPos = new UnityEngine.Vector3(StageHandler.LANE_RIGHT_POS.x * 0.5f, 0, camTransform.position.z - DEFAULT_ELEMENTS_POS_FACTOR);
 					}
@@ -1214,12 +1214,12 @@ public class ElementsGenerator : UnityEngine.MonoBehaviour
 			// A failed roll or traffic mode restarts the star wait from the camera position.
 			if (UnityEngine.Random.Range(0, 101) < LevelsConfigurator.BONUS_STAR_PROB && !StageHandler.trafficMode)
 			{
-				possibleBikerList = UnityEngine.Random.Range(1, 101);
-				if (possibleBikerList <= 50)
+				sideRoll = UnityEngine.Random.Range(1, 101);
+				if (sideRoll <= 50)
 				{
 					randomizedPos = new UnityEngine.Vector3(StageHandler.LANE_LEFT_POS.x * 0.5f, bonusStarPrefab.position.y, camTransform.position.z - DEFAULT_ELEMENTS_POS_FACTOR);
 				}
-				else if (possibleBikerList <= 100)
+				else if (sideRoll <= 100)
 				{
 					randomizedPos = new UnityEngine.Vector3(StageHandler.LANE_RIGHT_POS.x * 0.5f, bonusStarPrefab.position.y, camTransform.position.z - DEFAULT_ELEMENTS_POS_FACTOR);
 				}
@@ -1241,12 +1241,12 @@ public class ElementsGenerator : UnityEngine.MonoBehaviour
 		{
 			if (UnityEngine.Random.Range(0, 101) < LevelsConfigurator.BONUS_MAGNET_PROB && !StageHandler.trafficMode)
 			{
-				possibleBikerList = UnityEngine.Random.Range(1, 101);
-				if (possibleBikerList <= 50)
+				sideRoll = UnityEngine.Random.Range(1, 101);
+				if (sideRoll <= 50)
 				{
 					randomizedPos = new UnityEngine.Vector3(StageHandler.LANE_LEFT_POS.x * 0.5f, bonusMagnetPrefab.position.y, camTransform.position.z - DEFAULT_ELEMENTS_POS_FACTOR);
 				}
-				else if (possibleBikerList <= 100)
+				else if (sideRoll <= 100)
 				{
 					randomizedPos = new UnityEngine.Vector3(StageHandler.LANE_RIGHT_POS.x * 0.5f, bonusMagnetPrefab.position.y, camTransform.position.z - DEFAULT_ELEMENTS_POS_FACTOR);
 				}

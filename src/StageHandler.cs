@@ -215,22 +215,22 @@ public class StageHandler : MonoBehaviour
         {
             float tmpBlockZPos = STAGE_Z_POS + DEFAULT_BLOCK_LENGTH * 0.1f;
             newBlockPos = new Vector3(0, 0, tmpBlockZPos);
-            if(blockType == 0)
+            if(blockType == FOREST_ENV)
             {
                 selectedPrefab = block01ForestPrefab;
                 selectedBlocksList = forestBlocksList;
             }
-            else if(blockType == 1)
+            else if(blockType == MOUNTAIN_ENV)
             {
                 selectedPrefab = block01MountainPrefab;
                 selectedBlocksList = mountainBlocksList;
             }
-            else if(blockType == 2)
+            else if(blockType == CITY_ENV)
             {
                 selectedPrefab = block01CityPrefab;
                 selectedBlocksList = cityBlocksList;
             }
-            else if(blockType == 3)
+            else if(blockType == TUNNEL_ENV)
             {
                 selectedPrefab = block01TunnelPrefab;
                 selectedBlocksList = tunnelBlocksList;
@@ -332,7 +332,7 @@ public class StageHandler : MonoBehaviour
     {
         currentLevel = stageStartLevel;
         if(stageMode == STAGE_BEGINNER_MODE)
-            currentEnv = lastEnv = 0;
+            currentEnv = lastEnv = FOREST_ENV;
         else if(stageMode == STAGE_ADVANCED_MODE)
             currentEnv = UnityEngine.Random.Range(0, 3);
         levelTTL = LEVEL_TTL;
@@ -459,10 +459,10 @@ public class StageHandler : MonoBehaviour
                         // Beginner levels up to 5 cycle forest, mountain, city, then wrap to
                         // forest.
                         currentEnv = lastEnv + 1;
-                        if(currentEnv > 2)
+                        if(currentEnv > CITY_ENV)
                         {
-                            currentEnv = 0;
-                            lastEnv = 0;
+                            currentEnv = FOREST_ENV;
+                            lastEnv = FOREST_ENV;
                         }
                     }
                     else
@@ -618,7 +618,7 @@ public class StageHandler : MonoBehaviour
         Transform childTransform = null;
         foreach(Transform child in allChilds)
         {
-            childTransform = child as Transform;
+            childTransform = child;
             if(childTransform != objectTransform)
                 Destroy(childTransform.gameObject);
         }
@@ -632,7 +632,7 @@ public class StageHandler : MonoBehaviour
         Transform childTransform = null;
         foreach(Transform child in allChilds)
         {
-            childTransform = child as Transform;
+            childTransform = child;
             // Only children tagged NEED_DESTROY are removed; the blocks and the rider stay.
             if(childTransform != objectTransform && childTransform.CompareTag(NEED_DESTROY))
                 Destroy(childTransform.gameObject);
