@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J23: music fades out and in on a switch, pause and stop fade out, effects play their clip.
+// Music fades out and in on a switch, pause and stop fade out, effects play their clip.
 public class AudioManagerTests : GameTest
 {
 	private AudioSource music, sounds;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J27: button press colour and release, screen slide, text notice.
+// Button press colour and release, screen slide, text notice.
 public class EffectsTests : GameTest
 {
 	[Fact]

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J28: the three oriented-angle functions give the signed angle in degrees.
+// The three oriented-angle functions give the signed angle in degrees.
 public class GameUtilityTests
 {
 	[Theory]

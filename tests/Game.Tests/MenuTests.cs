@@ -4,8 +4,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J4-J12, J24, J26: settings, stage select, shop and the plugins' answers, from the start, as the
-// example runs them (J3 main menu: StartTests).
+// Settings, stage select, shop and the plugins' answers, from the start, as the example runs
+// them (the main menu itself: StartTests).
 public class MenuTests : GameTest, IDisposable
 {
 	private const RuntimePlatform Desktop = RuntimePlatform.WindowsPlayer, Android = RuntimePlatform.Android;

@@ -3,7 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// J13-J22 and the run's effects (J27): a run from the start, main menu -> buttonStart -> stage,
+// A run and its effects, from the start, main menu -> buttonStart -> stage,
 // with the tutorial off unless it is the job; things are put where they must meet.
 public class RunTests : GameTest
 {
@@ -52,7 +52,7 @@ public class RunTests : GameTest
 	}
 
 	[Fact]
-	public void J13_BeginnerRunFadesLoadsLaysBlocksNoticesBikeMusicAndFadesIn()
+	public void BeginnerRunFadesLoadsLaysBlocksNoticesBikeMusicAndFadesIn()
 	{
 		StartAtMainMenu();
 		LoopHandler.enableHowToPlay = 0;
@@ -82,7 +82,7 @@ public class RunTests : GameTest
 	}
 
 	[Fact]
-	public void J13_J14_AdvancedRunPlacesTheLowCameraAndTakesItsOwnTable()
+	public void AdvancedRunPlacesTheLowCameraAndTakesItsOwnTable()
 	{
 		StartAtMainMenu();
 		LoopHandler.enableHowToPlay = 0;
@@ -99,7 +99,7 @@ public class RunTests : GameTest
 	}
 
 	[Fact]
-	public void J14_HoldSpeedsUpReleaseSlowsSteerMovesScoreGrowsLevelsRiseToTraffic()
+	public void HoldSpeedsUpReleaseSlowsSteerMovesScoreGrowsLevelsRiseToTraffic()
 	{
 		StartRun();
 		KeepBetweenLanes();
@@ -158,7 +158,7 @@ public class RunTests : GameTest
 	}
 
 	[Fact]
-	public void J15_VehiclesComeAliveDriveAndGoRivalThenCopWithTheirNotices()
+	public void VehiclesComeAliveDriveAndGoRivalThenCopWithTheirNotices()
 	{
 		StartRun();
 		KeepBetweenLanes();
@@ -207,7 +207,7 @@ public class RunTests : GameTest
 	}
 
 	[Fact]
-	public void J16_KickingARivalKnocksHimDownScoresAndShowsTheNotice()
+	public void KickingARivalKnocksHimDownScoresAndShowsTheNotice()
 	{
 		StartRun();
 		KeepBetweenLanes();
@@ -228,7 +228,7 @@ public class RunTests : GameTest
 	}
 
 	[Fact]
-	public void J17_CoinStarAndMagnetPickedUpOnThePath()
+	public void CoinStarAndMagnetPickedUpOnThePath()
 	{
 		StartRun();
 		KeepBetweenLanes();
@@ -259,7 +259,7 @@ public class RunTests : GameTest
 	}
 
 	[Fact]
-	public void J18_InvincibilityLastsItsLevelsTimeAndThrowsTheVehicleTouched()
+	public void InvincibilityLastsItsLevelsTimeAndThrowsTheVehicleTouched()
 	{
 		StartRun();
 		KeepBetweenLanes();
@@ -278,7 +278,7 @@ public class RunTests : GameTest
 	}
 
 	[Fact]
-	public void J18_LifeUpContinuesAfterACrashWithANewInvincibleBike()
+	public void LifeUpContinuesAfterACrashWithANewInvincibleBike()
 	{
 		StartRun();
 		Assert.True(Shown(Scenes.loop.buttonLifeUpInGameRenderer));
@@ -297,7 +297,7 @@ public class RunTests : GameTest
 	}
 
 	[Fact]
-	public void J18_AvoidCopSendsTheCopAwayAndSpendsOne()
+	public void AvoidCopSendsTheCopAwayAndSpendsOne()
 	{
 		StartRun();
 		PlayerHandler.needCop = true;
@@ -319,7 +319,7 @@ public class RunTests : GameTest
 	[InlineData("warning")]
 	[InlineData("vehicle")]
 	[InlineData("cop")]
-	public void J19_CrashEndsTheRunOnceTheCameraStops(string cause)
+	public void CrashEndsTheRunOnceTheCameraStops(string cause)
 	{
 		StartRun();
 		KeepBetweenLanes();
@@ -356,7 +356,7 @@ public class RunTests : GameTest
 	}
 
 	[Fact]
-	public void J20_FirstRunTutorialPausesForEachPanelAndTurnsOffAfterTheLast()
+	public void FirstRunTutorialPausesForEachPanelAndTurnsOffAfterTheLast()
 	{
 		StartRun(tutorial: true);
 		for(int i = 0; i < LoopHandler.HOW_TO_COUNT; i++)
@@ -373,7 +373,7 @@ public class RunTests : GameTest
 	}
 
 	[Fact]
-	public void J21_PauseByButtonEscapeAndAppPauseResumesTheSameRunAndMenuLeaves()
+	public void PauseByButtonEscapeAndAppPauseResumesTheSameRunAndMenuLeaves()
 	{
 		StartRun();
 		KeepBetweenLanes();
@@ -406,7 +406,7 @@ public class RunTests : GameTest
 	}
 
 	[Fact]
-	public void J22_GameOverShowsTheStatsSavesTheCoinsPostsTheScoreAndRetryOrMenu()
+	public void GameOverShowsTheStatsSavesTheCoinsPostsTheScoreAndRetryOrMenu()
 	{
 		StartRun(platform: RuntimePlatform.Android);
 		PlayGameServices.SignInForTest("player");
@@ -436,7 +436,7 @@ public class RunTests : GameTest
 	}
 
 	[Fact]
-	public void J27_RivalRagdollSlidesStopsAndGoesOutOfViewPlayerRagdollSlidesAndStops()
+	public void RivalRagdollSlidesStopsAndGoesOutOfViewPlayerRagdollSlidesAndStops()
 	{
 		StartRun();
 		KeepBetweenLanes();
@@ -469,7 +469,7 @@ public class RunTests : GameTest
 	// Blocks: the front one moves one length past the last once it has been seen and left the
 	// view; roadside scenery stops drawing once passed.
 	[Fact]
-	public void J27_BlocksAreRecycledAsTheyLeaveTheViewAndPassedSceneryStopsDrawing()
+	public void BlocksAreRecycledAsTheyLeaveTheViewAndPassedSceneryStopsDrawing()
 	{
 		StartRun();
 		KeepBetweenLanes();
@@ -486,7 +486,7 @@ public class RunTests : GameTest
 	}
 
 	[Fact]
-	public void J27_MountainLakeRipples()
+	public void MountainLakeRipples()
 	{
 		StartRun();
 		KeepBetweenLanes();

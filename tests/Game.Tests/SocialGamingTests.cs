@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J25: pending scores per player and board.
+// Pending scores per player and board.
 public class SocialGamingTests : GameTest
 {
 	private const string Beginner = "p1-dmracing_leaderboard_beginner";

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J1 loading, J2 splash, J3 main menu: from the start, as the example runs them.
+// Loading, splash and main menu, from the start, as the example runs them.
 public class StartTests : GameTest
 {
 	[Fact]
